@@ -1,0 +1,9 @@
+namespace NORDERIA.Cameras
+{
+    public enum CameraFollowMode
+    {
+        Rigid,
+        EdgeThreshold,
+        Smooth,
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDERIA.Gameplay
+{
+    public enum GameplayContext
+    {
+        World,
+        Bloc,
+        Pause
+    }
+}

@@ -1,0 +1,8 @@
+namespace NORDERIA.Menu
+{
+    public enum MenuContext
+    {
+        OutGame,
+        InGame
+    }
+}

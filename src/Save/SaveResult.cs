@@ -1,0 +1,9 @@
+namespace NORDERIA.Save
+{
+    public enum SaveResult
+    {
+        Success,
+        Failed,
+        SlotCorrupted
+    }
+}

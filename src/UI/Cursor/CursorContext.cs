@@ -1,0 +1,8 @@
+namespace NORDERIA.UI.Cursor
+{
+    public enum CursorContext
+    {
+        OutGame,
+        InGame
+    }
+}

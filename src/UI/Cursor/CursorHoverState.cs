@@ -1,0 +1,9 @@
+namespace NORDERIA.UI.Cursor
+{
+    public enum CursorHoverState
+    {
+        None,
+        Available,
+        NotAvailable
+    }
+}
