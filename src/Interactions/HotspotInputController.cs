@@ -345,7 +345,7 @@ namespace NORDERIA.Interactions
             }
 
             bool hasCurrent = _currentHover.HasInteraction(current);
-            manager.SetHoverState(hasCurrent ? CursorHoverState.Available : CursorHoverState.Unavailable);
+            manager.SetHoverState(hasCurrent ? CursorHoverState.Available : CursorHoverState.NotAvailable);
         }
 
         // ---------------------------------------------------------------------

@@ -11,7 +11,7 @@ namespace NORDERIA.UI.Cursor
         private GameStateService _gameState;
         private CursorConfig _config;
         private bool _isValid;
-        private CursorContext _currentContext = CursorContext.Background;
+        private CursorContext _currentContext = CursorContext.OutGame;
         private CursorHoverState _hoverState = CursorHoverState.None;
         private GameplayContext _gameplayContext = GameplayContext.World;
         private CursorType? _overrideCursor = null;
@@ -171,7 +171,7 @@ namespace NORDERIA.UI.Cursor
                 return;
             }
 
-            if (_currentContext == CursorContext.Background)
+            if (_currentContext == CursorContext.OutGame)
             {
                 bool generalGlow = _hoverState == CursorHoverState.Available;
                 ApplyEntry(_config.outGameCursor, generalGlow);

@@ -1,9 +1,0 @@
-namespace NORDERIA.Gameplay
-{
-    public enum GameplayContext
-    {
-        World,
-        Bloc,
-        Pause
-    }
-}
