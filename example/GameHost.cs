@@ -55,6 +55,7 @@ namespace Example
             }
 
             Screen.SetResolution(1920, 1080, false);
+            SceneManager.sceneLoaded += (scene, mode) => _output.WriteLine($"Escena cargada: {scene.name}");
             Scenes.RegisterAll();
             EngineHost.Start(Scenes.Bootstrap);
 

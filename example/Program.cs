@@ -26,6 +26,7 @@ namespace Example
 
             var host = new GameHost(Console.Out);
             host.Boot(dataPath);
+            Console.Out.WriteLine("Partidas guardadas en: " + UnityEngine.Application.persistentDataPath);
             Console.Out.WriteLine(GameHost.CommandHint);
 
             bool interactive = !Console.IsInputRedirected;
