@@ -217,9 +217,11 @@ namespace NORDERIA.Characters
                     {
                         return;
                     }
-                    _lastMouseUpdateTime = now;
                 }
 
+                // The press counts as the last accepted click, so holding re-targets only after
+                // the throttle interval.
+                _lastMouseUpdateTime = Time.unscaledTime * 1000f;
                 HandleClick();
                 // Returning here stops the press frame from also counting as a hold tick below.
                 return;

@@ -65,7 +65,7 @@ namespace NORDERIA.Friends
             raw = raw.Trim('_');
             if (raw.Length > MaxSlugLength)
             {
-                raw = raw.Substring(0, MaxSlugLength);
+                raw = raw.Substring(0, MaxSlugLength).TrimEnd('_');
             }
 
             return raw;
