@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not the engine): TextMeshPro text components (TMP_Text, TextMeshProUGUI).
 using System;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -15,7 +14,8 @@ namespace TMPro
             set => _text = value ?? "";
         }
 
-        public float fontSize { get; set; } = 36f;
+        // The font size (36) is never changed here.
+        private const float FontSize = 36f;
 
         // Measured with a fixed glyph width (half the font size) and line height (1.2 times it), plus 10 of padding.
         public float preferredWidth
@@ -27,11 +27,11 @@ namespace TMPro
                 {
                     longest = Math.Max(longest, line.Length);
                 }
-                return longest * fontSize * 0.5f + 10f;
+                return longest * FontSize * 0.5f + 10f;
             }
         }
 
-        public float preferredHeight => Lines().Length * fontSize * 1.2f + 10f;
+        public float preferredHeight => Lines().Length * FontSize * 1.2f + 10f;
 
         private string[] Lines()
         {

@@ -1,22 +1,17 @@
 // Stand-in for the Unity engine (not the engine): NavMesh made of registered rectangles, and a straight-line NavMeshAgent.
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine.AI
 {
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public float distance { get; set; }
-        public bool hit { get; set; }
-        public int mask { get; set; }
     }
 
+    // Paths are straight lines here, so they are always complete.
     public enum NavMeshPathStatus
     {
-        PathComplete,
-        PathPartial,
-        PathInvalid
+        PathComplete
     }
 
     public static class NavMesh
@@ -43,12 +38,12 @@ namespace UnityEngine.AI
         // The nearest point (in x/y; z of the source kept) on any surface within maxDistance.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = Mathf.Infinity };
+            hit = new NavMeshHit { position = sourcePosition };
             if ((areaMask & SurfaceAreaMask) == 0 || !TryNearest(sourcePosition, out Vector3 nearest, out float distance) || distance > maxDistance)
             {
                 return false;
             }
-            hit = new NavMeshHit { position = nearest, distance = distance, hit = true, mask = SurfaceAreaMask };
+            hit = new NavMeshHit { position = nearest };
             return true;
         }
 
@@ -81,11 +76,8 @@ namespace UnityEngine.AI
     {
         private bool _hasPath;
         private Vector3 _destination;
-        private NavMeshPathStatus _pathStatus = NavMeshPathStatus.PathComplete;
 
         public float speed { get; set; } = 3.5f;
-        public float acceleration { get; set; } = 8f;
-        public float angularSpeed { get; set; } = 120f;
         public float stoppingDistance { get; set; }
         public bool updateRotation { get; set; } = true;
         public bool updateUpAxis { get; set; } = true;
@@ -93,14 +85,10 @@ namespace UnityEngine.AI
 
         public bool hasPath => _hasPath;
         public bool pathPending => false;
-        public NavMeshPathStatus pathStatus => _pathStatus;
+        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
         public bool isOnNavMesh => isActiveAndEnabled && NavMesh.IsOnSurface(transform.position);
 
-        public Vector3 destination
-        {
-            get => _destination;
-            set => SetDestination(value);
-        }
+        public Vector3 destination => _destination;
 
         public float remainingDistance => _hasPath ? Flat(_destination - transform.position).magnitude : 0f;
 
@@ -135,7 +123,6 @@ namespace UnityEngine.AI
             NavMesh.TryNearest(target, out Vector3 nearest, out float _);
             _destination = nearest;
             _hasPath = true;
-            _pathStatus = NavMeshPathStatus.PathComplete;
             return true;
         }
 

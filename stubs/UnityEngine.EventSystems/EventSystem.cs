@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine (not the engine): EventSystem (graphic raycasts, pointer and selection events).
+// Stand-in for the Unity engine (not the engine): EventSystem (graphic raycasts and pointer events).
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Controls;
 using UnityEngine.UI;
@@ -12,36 +11,13 @@ namespace UnityEngine.EventSystems
     [DisallowMultipleComponent]
     public class EventSystem : UIBehaviour
     {
-        private const float DoubleClickTime = 0.3f;
-
         private static readonly List<EventSystem> s_Enabled = new List<EventSystem>();
 
-        private readonly ButtonState[] _buttons =
-        {
-            new ButtonState(PointerEventData.InputButton.Left, MouseButton.Left),
-            new ButtonState(PointerEventData.InputButton.Right, MouseButton.Right),
-            new ButtonState(PointerEventData.InputButton.Middle, MouseButton.Middle)
-        };
         private readonly List<RaycastResult> _results = new List<RaycastResult>();
         private readonly List<GameObject> _hovered = new List<GameObject>();
-        private GameObject _selected;
-        private bool _selecting;
-        private bool _hasPosition;
-        private Vector2 _lastPosition;
-
-        private sealed class ButtonState
-        {
-            public readonly PointerEventData.InputButton Button;
-            public readonly MouseButton Mouse;
-            public PointerEventData Data;
-            public GameObject LastPress;
-
-            public ButtonState(PointerEventData.InputButton button, MouseButton mouse)
-            {
-                Button = button;
-                Mouse = mouse;
-            }
-        }
+        private PointerEventData _pointer;
+        private GameObject _click;
+        private bool _eligibleForClick;
 
         public static EventSystem current
         {
@@ -50,46 +26,6 @@ namespace UnityEngine.EventSystems
                 s_Enabled.RemoveAll(e => e == null);
                 return s_Enabled.Count > 0 ? s_Enabled[0] : null;
             }
-            set
-            {
-                if (value != null && s_Enabled.Remove(value))
-                {
-                    s_Enabled.Insert(0, value);
-                }
-            }
-        }
-
-        public GameObject currentSelectedGameObject => _selected != null ? _selected : null;
-
-        public bool alreadySelecting => _selecting;
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            SetSelectedGameObject(selected, new BaseEventData(this));
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (_selecting)
-            {
-                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
-                return;
-            }
-            if (selected == currentSelectedGameObject)
-            {
-                return;
-            }
-            _selecting = true;
-            try
-            {
-                EventDispatch.Execute<IDeselectHandler>(currentSelectedGameObject, h => h.OnDeselect(pointer));
-                _selected = selected;
-                EventDispatch.Execute<ISelectHandler>(selected, h => h.OnSelect(pointer));
-            }
-            finally
-            {
-                _selecting = false;
-            }
         }
 
         // Hits of every raycast target under eventData.position, topmost first.
@@ -97,12 +33,6 @@ namespace UnityEngine.EventSystems
         {
             raycastResults.Clear();
             GraphicRaycasts.Collect(eventData.position, raycastResults);
-            for (int i = 0; i < raycastResults.Count; i++)
-            {
-                RaycastResult result = raycastResults[i];
-                result.index = i;
-                raycastResults[i] = result;
-            }
         }
 
         protected virtual void OnEnable()
@@ -116,13 +46,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable()
         {
             s_Enabled.Remove(this);
-            _hovered.Clear();
-            foreach (ButtonState state in _buttons)
-            {
-                state.Data = null;
-                state.LastPress = null;
-            }
-            _hasPosition = false;
         }
 
         protected virtual void Update()
@@ -137,51 +60,34 @@ namespace UnityEngine.EventSystems
                 return;
             }
 
-            Vector2 position = mouse.position.ReadValue();
-            Vector2 delta = _hasPosition ? position - _lastPosition : Vector2.zero;
-            _lastPosition = position;
-            _hasPosition = true;
-
-            foreach (ButtonState state in _buttons)
+            if (_pointer == null)
             {
-                if (state.Data == null)
-                {
-                    state.Data = new PointerEventData(this) { button = state.Button };
-                }
-                state.Data.position = position;
-                state.Data.delta = delta;
-                state.Data.scrollDelta = mouse.scroll.ReadValue();
+                _pointer = new PointerEventData(this) { button = PointerEventData.InputButton.Left };
             }
+            _pointer.position = mouse.position.ReadValue();
 
-            RaycastAll(_buttons[0].Data, _results);
-            RaycastResult hit = _results.Count > 0 ? _results[0] : default;
-            foreach (ButtonState state in _buttons)
+            RaycastAll(_pointer, _results);
+            GameObject over = _results.Count > 0 ? _results[0].gameObject : null;
+
+            HandleEnterExit(_pointer, over);
+
+            ButtonControl control = mouse.leftButton;
+            bool pressed = control.wasPressedThisFrame;
+            bool released = control.wasReleasedThisFrame;
+            if (pressed && released && control.isPressed)
             {
-                state.Data.pointerCurrentRaycast = hit;
+                // Released, then pressed again since the previous frame.
+                Release(over);
+                Press(over);
+                return;
             }
-
-            HandleEnterExit(_buttons[0].Data, hit.gameObject);
-
-            foreach (ButtonState state in _buttons)
+            if (pressed)
             {
-                ButtonControl control = mouse.GetButton(state.Mouse);
-                bool pressed = control.wasPressedThisFrame;
-                bool released = control.wasReleasedThisFrame;
-                if (pressed && released && control.isPressed)
-                {
-                    // Released, then pressed again since the previous frame.
-                    Release(state, hit.gameObject);
-                    Press(state, hit);
-                    continue;
-                }
-                if (pressed)
-                {
-                    Press(state, hit);
-                }
-                if (released)
-                {
-                    Release(state, hit.gameObject);
-                }
+                Press(over);
+            }
+            if (released)
+            {
+                Release(over);
             }
         }
 
@@ -200,9 +106,6 @@ namespace UnityEngine.EventSystems
 
             _hovered.Clear();
             _hovered.AddRange(chain);
-            data.hovered.Clear();
-            data.hovered.AddRange(chain);
-            data.pointerEnter = target;
 
             foreach (GameObject entered in chain)
             {
@@ -213,60 +116,22 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private void Press(ButtonState state, RaycastResult hit)
+        private void Press(GameObject over)
         {
-            PointerEventData data = state.Data;
-            GameObject over = hit.gameObject;
-            data.eligibleForClick = true;
-            data.delta = Vector2.zero;
-            data.pressPosition = data.position;
-            data.pointerPressRaycast = hit;
-
-            if (EventDispatch.GetEventHandler<ISelectHandler>(over) != currentSelectedGameObject)
-            {
-                SetSelectedGameObject(null, data);
-            }
-
-            GameObject pressed = EventDispatch.ExecuteHierarchy<IPointerDownHandler>(over, h => h.OnPointerDown(data));
-            GameObject click = EventDispatch.GetEventHandler<IPointerClickHandler>(over);
-            if (pressed == null)
-            {
-                pressed = click;
-            }
-
-            float time = Time.unscaledTime;
-            if (pressed != null && pressed == state.LastPress && time - data.clickTime < DoubleClickTime)
-            {
-                data.clickCount++;
-            }
-            else
-            {
-                data.clickCount = 1;
-            }
-            data.clickTime = time;
-
-            data.pointerPress = pressed;
-            data.pointerClick = click;
-            data.rawPointerPress = over;
+            _eligibleForClick = true;
+            _click = EventDispatch.GetEventHandler<IPointerClickHandler>(over);
         }
 
-        private void Release(ButtonState state, GameObject over)
+        // A click goes to the click handler of the press when the release is over it too.
+        private void Release(GameObject over)
         {
-            PointerEventData data = state.Data;
-            GameObject pressed = data.pointerPress;
-            GameObject click = data.pointerClick;
-
-            EventDispatch.Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
-            if (click != null && data.eligibleForClick && EventDispatch.GetEventHandler<IPointerClickHandler>(over) == click)
+            GameObject click = _click;
+            if (click != null && _eligibleForClick && EventDispatch.GetEventHandler<IPointerClickHandler>(over) == click)
             {
-                EventDispatch.Execute<IPointerClickHandler>(click, h => h.OnPointerClick(data));
+                EventDispatch.Execute<IPointerClickHandler>(click, h => h.OnPointerClick(_pointer));
             }
-
-            data.eligibleForClick = false;
-            state.LastPress = pressed;
-            data.pointerPress = null;
-            data.pointerClick = null;
-            data.rawPointerPress = null;
+            _eligibleForClick = false;
+            _click = null;
         }
     }
 
@@ -285,10 +150,9 @@ namespace UnityEngine.EventSystems
             return chain;
         }
 
-        internal static bool Execute<T>(GameObject target, Action<T> send) where T : class, IEventSystemHandler
+        internal static void Execute<T>(GameObject target, Action<T> send) where T : class
         {
-            List<T> handlers = Handlers<T>(target);
-            foreach (T handler in handlers)
+            foreach (T handler in Handlers<T>(target))
             {
                 try
                 {
@@ -299,22 +163,9 @@ namespace UnityEngine.EventSystems
                     Debug.LogException(e);
                 }
             }
-            return handlers.Count > 0;
         }
 
-        internal static GameObject ExecuteHierarchy<T>(GameObject root, Action<T> send) where T : class, IEventSystemHandler
-        {
-            foreach (GameObject go in Chain(root))
-            {
-                if (Execute(go, send))
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        internal static GameObject GetEventHandler<T>(GameObject root) where T : class, IEventSystemHandler
+        internal static GameObject GetEventHandler<T>(GameObject root) where T : class
         {
             foreach (GameObject go in Chain(root))
             {
@@ -326,7 +177,7 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        private static List<T> Handlers<T>(GameObject target) where T : class, IEventSystemHandler
+        private static List<T> Handlers<T>(GameObject target) where T : class
         {
             var handlers = new List<T>();
             if (target == null || !target.activeInHierarchy)
@@ -349,7 +200,7 @@ namespace UnityEngine.EventSystems
     {
         internal static void Collect(Vector2 point, List<RaycastResult> results)
         {
-            Canvas[] canvases = Object.FindObjectsByType<Canvas>(FindObjectsSortMode.None);
+            Canvas[] canvases = Object.FindObjectsByType<Canvas>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
             var roots = new List<(Canvas canvas, int order)>();
             for (int i = 0; i < canvases.Length; i++)
             {
@@ -367,17 +218,10 @@ namespace UnityEngine.EventSystems
             foreach (var root in roots)
             {
                 hits.Clear();
-                Walk(root.canvas.transform, point, true, hits);
+                Walk(root.canvas.transform, point, hits);
                 for (int i = hits.Count - 1; i >= 0; i--)
                 {
-                    results.Add(new RaycastResult
-                    {
-                        gameObject = hits[i].gameObject,
-                        distance = 0f,
-                        depth = i,
-                        sortingOrder = root.canvas.sortingOrder,
-                        screenPosition = point
-                    });
+                    results.Add(new RaycastResult { gameObject = hits[i].gameObject });
                 }
             }
         }
@@ -395,36 +239,28 @@ namespace UnityEngine.EventSystems
         }
 
         // Depth-first pre-order; hits are appended in drawing order (later = drawn over earlier).
-        private static void Walk(Transform node, Vector2 point, bool canvasEnabled, List<Graphic> hits)
+        private static void Walk(Transform node, Vector2 point, List<Graphic> hits)
         {
             if (!node.gameObject.activeInHierarchy)
             {
                 return;
             }
-            Canvas canvas = node.GetComponent<Canvas>();
-            if (canvas != null)
-            {
-                canvasEnabled = canvas.enabled;
-            }
             CanvasGroup group = node.GetComponent<CanvasGroup>();
-            if (group != null && group.enabled && !group.blocksRaycasts)
+            if (group != null && !group.blocksRaycasts)
             {
                 return;
             }
-            if (canvasEnabled)
+            foreach (Graphic graphic in node.GetComponents<Graphic>())
             {
-                foreach (Graphic graphic in node.GetComponents<Graphic>())
+                RectTransform rect = graphic.rectTransform;
+                if (graphic.isActiveAndEnabled && graphic.raycastTarget && rect != null && rect.GetScreenRect().Contains(point))
                 {
-                    RectTransform rect = graphic.rectTransform;
-                    if (graphic.isActiveAndEnabled && graphic.raycastTarget && rect != null && rect.GetScreenRect().Contains(point))
-                    {
-                        hits.Add(graphic);
-                    }
+                    hits.Add(graphic);
                 }
             }
             for (int i = 0; i < node.childCount; i++)
             {
-                Walk(node.GetChild(i), point, canvasEnabled, hits);
+                Walk(node.GetChild(i), point, hits);
             }
         }
     }

@@ -28,21 +28,14 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() => _persistentCalls.Count;
 
-        public Object GetPersistentTarget(int index) => _persistentCalls[index].Target;
-
-        public string GetPersistentMethodName(int index) => _persistentCalls[index].MethodName;
-
-        public abstract void RemoveAllListeners();
-
         // Stand-in only: a call wired in the inspector (a method by name with 0 or 1 parameter on target).
         public void AddPersistentListener(Object target, string methodName, object argument = null)
         {
             _persistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, Argument = argument });
         }
 
-        // Runs the persistent calls whose target still exists; a 1-parameter method gets the stored
-        // argument, else the event's own argument.
-        protected void InvokePersistent(object eventArgument, Type eventArgumentType)
+        // Runs the persistent calls whose target still exists; a 1-parameter method gets the stored argument.
+        protected void InvokePersistent()
         {
             foreach (PersistentCall call in _persistentCalls.ToArray())
             {
@@ -52,7 +45,7 @@ namespace UnityEngine.Events
                 }
                 if (!call.Resolved)
                 {
-                    call.Method = Resolve(call, eventArgumentType);
+                    call.Method = Resolve(call);
                     call.Resolved = true;
                 }
                 if (call.Method == null)
@@ -65,7 +58,7 @@ namespace UnityEngine.Events
                 if (parameters.Length == 1)
                 {
                     Type parameterType = parameters[0].ParameterType;
-                    object value = call.Argument ?? eventArgument;
+                    object value = call.Argument;
                     if (value == null && parameterType.IsValueType)
                     {
                         value = Activator.CreateInstance(parameterType);
@@ -83,7 +76,7 @@ namespace UnityEngine.Events
             }
         }
 
-        private static MethodInfo Resolve(PersistentCall call, Type eventArgumentType)
+        private static MethodInfo Resolve(PersistentCall call)
         {
             MethodInfo withoutArgument = null;
             MethodInfo withArgument = null;
@@ -101,26 +94,13 @@ namespace UnityEngine.Events
                     {
                         withoutArgument ??= method;
                     }
-                    else if (parameters.Length == 1 && withArgument == null && Accepts(parameters[0].ParameterType, call.Argument, eventArgumentType))
+                    else if (parameters.Length == 1 && withArgument == null && (call.Argument == null || parameters[0].ParameterType.IsInstanceOfType(call.Argument)))
                     {
                         withArgument = method;
                     }
                 }
             }
-            if (call.Argument != null)
-            {
-                return withArgument ?? withoutArgument;
-            }
-            return eventArgumentType != null ? withArgument ?? withoutArgument : withoutArgument ?? withArgument;
-        }
-
-        private static bool Accepts(Type parameterType, object argument, Type eventArgumentType)
-        {
-            if (argument != null)
-            {
-                return parameterType.IsInstanceOfType(argument);
-            }
-            return eventArgumentType == null || parameterType.IsAssignableFrom(eventArgumentType);
+            return call.Argument != null ? withArgument ?? withoutArgument : withoutArgument ?? withArgument;
         }
     }
 
@@ -142,14 +122,14 @@ namespace UnityEngine.Events
             _listeners.RemoveAll(l => l == call);
         }
 
-        public override void RemoveAllListeners()
+        public void RemoveAllListeners()
         {
             _listeners.Clear();
         }
 
         public void Invoke()
         {
-            InvokePersistent(null, null);
+            InvokePersistent();
             foreach (UnityAction listener in _listeners.ToArray())
             {
                 listener();
@@ -170,19 +150,13 @@ namespace UnityEngine.Events
             }
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _listeners.RemoveAll(l => l == call);
-        }
-
-        public override void RemoveAllListeners()
+        public void RemoveAllListeners()
         {
             _listeners.Clear();
         }
 
         public void Invoke(T0 arg0)
         {
-            InvokePersistent(arg0, typeof(T0));
             foreach (UnityAction<T0> listener in _listeners.ToArray())
             {
                 listener(arg0);

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not the engine): Input System controls (buttons, keys, 2D values).
-using UnityEngine;
 
 namespace UnityEngine.InputSystem.Controls
 {
@@ -15,11 +14,6 @@ namespace UnityEngine.InputSystem.Controls
         public bool isPressed => _isPressed;
         public bool wasPressedThisFrame => _wasPressed;
         public bool wasReleasedThisFrame => _wasReleased;
-
-        public float ReadValue()
-        {
-            return _isPressed ? 1f : 0f;
-        }
 
         internal void SetRaw(bool pressed)
         {
@@ -51,12 +45,9 @@ namespace UnityEngine.InputSystem.Controls
 
     public class KeyControl : ButtonControl
     {
-        internal KeyControl(Key key)
+        internal KeyControl()
         {
-            keyCode = key;
         }
-
-        public Key keyCode { get; }
     }
 
     public class Vector2Control

@@ -4,9 +4,7 @@ namespace UnityEngine
 {
     public enum RenderMode
     {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
+        ScreenSpaceOverlay
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -23,15 +21,7 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        private float _alpha = 1f;
-
-        public float alpha
-        {
-            get => _alpha;
-            set => _alpha = Mathf.Clamp01(value);
-        }
-
-        public bool interactable { get; set; } = true;
+        public float alpha { get; set; } = 1f;
         public bool blocksRaycasts { get; set; } = true;
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not the engine): UI Graphic, Image, GraphicRaycaster, LayoutRebuilder, LayoutUtility.
 using TMPro;
-using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -19,23 +18,6 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get; set; } = true;
 
         public RectTransform rectTransform => transform as RectTransform;
-
-        // The nearest enabled Canvas up the hierarchy.
-        public Canvas canvas
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    Canvas found = t.GetComponent<Canvas>();
-                    if (found != null && found.isActiveAndEnabled)
-                    {
-                        return found;
-                    }
-                }
-                return null;
-            }
-        }
     }
 
     public class Image : Graphic

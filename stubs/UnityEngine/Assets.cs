@@ -10,71 +10,16 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
+    // The game's assets have no Awake/OnEnable, so loading one only fills its fields.
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject instance = CreateRaw(type);
-            if (instance != null)
-            {
-                instance.RunMessage("Awake");
-                instance.RunMessage("OnEnable");
-            }
-            return instance;
-        }
-
-        internal static ScriptableObject CreateRaw(Type type)
-        {
-            if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract)
-            {
-                Debug.LogError("ScriptableObject.CreateInstance: '" + type + "' is not a concrete ScriptableObject type.");
-                return null;
-            }
-            var instance = (ScriptableObject)Activator.CreateInstance(type, true);
-            instance.name = "";
-            return instance;
-        }
-
-        internal void RunMessage(string message)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = GetType(); t != null && t != typeof(ScriptableObject); t = t.BaseType)
-            {
-                MethodInfo method = t.GetMethod(message, flags, null, Type.EmptyTypes, null);
-                if (method == null)
-                {
-                    continue;
-                }
-                try
-                {
-                    method.Invoke(this, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Debug.LogException(e.InnerException ?? e, this);
-                }
-                return;
-            }
-        }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
+    // Nothing reads a texture's size here.
+    public class Texture2D : Object
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
@@ -84,7 +29,6 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         // In pixels from the rect's bottom-left corner.
@@ -106,7 +50,6 @@ namespace UnityEngine
         {
             return new Sprite
             {
-                texture = texture,
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
                 pixelsPerUnit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f
@@ -114,7 +57,7 @@ namespace UnityEngine
         }
     }
 
-    // Loads from <app base>/Resources: "<path>.json" for ScriptableObjects, "<path>.png" for textures and sprites.
+    // Loads from <app base>/Resources: "<path>.json" for ScriptableObjects, "<path>.png" for textures.
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
@@ -124,11 +67,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
         }
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -164,17 +102,6 @@ namespace UnityEngine
             {
                 return File.Exists(file + ".json") ? LoadScriptableObject(file + ".json", type, assetName) : null;
             }
-            if (type == typeof(Sprite))
-            {
-                Texture2D texture = LoadTexture(file + ".png", assetName);
-                if (texture == null)
-                {
-                    return null;
-                }
-                Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
-                sprite.name = assetName;
-                return sprite;
-            }
             if (type.IsAssignableFrom(typeof(Texture2D)))
             {
                 return LoadTexture(file + ".png", assetName);
@@ -188,7 +115,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            ScriptableObject asset = ScriptableObject.CreateRaw(type);
+            var asset = (ScriptableObject)Activator.CreateInstance(type, true);
             try
             {
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(file), asset);
@@ -199,12 +126,10 @@ namespace UnityEngine
                 return null;
             }
             asset.name = assetName;
-            asset.RunMessage("Awake");
-            asset.RunMessage("OnEnable");
             return asset;
         }
 
-        // Width and height come from the PNG header (IHDR chunk).
+        // Only checks the PNG signature: nothing reads the size.
         private static Texture2D LoadTexture(string file, string assetName)
         {
             if (!File.Exists(file))
@@ -228,9 +153,7 @@ namespace UnityEngine
                     return null;
                 }
             }
-            int width = (header[16] << 24) | (header[17] << 16) | (header[18] << 8) | header[19];
-            int height = (header[20] << 24) | (header[21] << 16) | (header[22] << 8) | header[23];
-            return new Texture2D(width, height) { name = assetName };
+            return new Texture2D(0, 0) { name = assetName };
         }
     }
 
@@ -253,11 +176,6 @@ namespace UnityEngine
 
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
             {
                 return "";
@@ -271,8 +189,6 @@ namespace UnityEngine
             {
                 using (var json = new JsonTextWriter(writer))
                 {
-                    json.Formatting = prettyPrint ? Formatting.Indented : Formatting.None;
-                    json.Indentation = 4;
                     _serializer.Serialize(json, obj);
                 }
                 return writer.ToString();
@@ -281,30 +197,21 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json)
         {
-            object result = FromJson(json, typeof(T));
-            return result == null ? default : (T)result;
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            if (type == null)
+            if (typeof(Object).IsAssignableFrom(typeof(T)))
             {
-                throw new ArgumentNullException(nameof(type));
-            }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
             }
             if (string.IsNullOrWhiteSpace(json))
             {
-                return type.IsValueType ? Activator.CreateInstance(type) : null;
+                return default;
             }
             RequireObject(json);
             try
             {
                 using (var reader = new JsonTextReader(new StringReader(json)))
                 {
-                    return _serializer.Deserialize(reader, type);
+                    object result = _serializer.Deserialize(reader, typeof(T));
+                    return result == null ? default : (T)result;
                 }
             }
             catch (JsonException e)

@@ -8,9 +8,6 @@ namespace UnityEngine
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public Color backgroundColor { get; set; } = Color.black;
 
         // The first enabled camera on an active GameObject tagged "MainCamera" (creation order).
         public static Camera main
@@ -29,8 +26,6 @@ namespace UnityEngine
         }
 
         public static Camera[] allCameras => Enabled().ToArray();
-
-        public static int allCamerasCount => Enabled().Count;
 
         private float UnitsPerPixel => 2f * orthographicSize / Screen.height;
 

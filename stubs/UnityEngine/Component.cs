@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not the engine): Component, Behaviour, MonoBehaviour, coroutines and yield instructions.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,12 +15,6 @@ namespace UnityEngine
 
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject?.transform;
-
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
 
         internal void Attach(GameObject owner)
         {
@@ -39,45 +32,20 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => _gameObject.GetComponents(results);
-        public T GetComponentInParent<T>(bool includeInactive = false) => _gameObject.GetComponentInParent<T>(includeInactive);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
     }
 
+    // Nothing disables a component here, so enabled stays true.
     public class Behaviour : Component
     {
-        private bool _enabled = true;
+        public bool enabled { get; } = true;
 
-        public bool enabled
-        {
-            get => _enabled;
-            set
-            {
-                if (_enabled == value)
-                {
-                    return;
-                }
-                _enabled = value;
-                EngineHost.RefreshComponent(this);
-            }
-        }
-
-        public bool isActiveAndEnabled => _enabled && !(gameObject is null) && gameObject.activeInHierarchy;
+        public bool isActiveAndEnabled => enabled && !(gameObject is null) && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -103,23 +71,9 @@ namespace UnityEngine
                 routine.Stop();
             }
         }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineHost.StopCoroutines(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineHost.StopCoroutines(this, null);
-        }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         public WaitForSeconds(float seconds)
         {
@@ -129,25 +83,8 @@ namespace UnityEngine
         internal float Seconds { get; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext() => keepWaiting;
-
-        public virtual void Reset()
-        {
-        }
-    }
-
     // Counts unscaled time from the first time it is asked (when the coroutine yields it).
-    public class WaitForSecondsRealtime : CustomYieldInstruction
+    public class WaitForSecondsRealtime
     {
         private double _deadline = -1.0;
 
@@ -156,9 +93,9 @@ namespace UnityEngine
             waitTime = time;
         }
 
-        public float waitTime { get; set; }
+        public float waitTime { get; }
 
-        public override bool keepWaiting
+        public bool keepWaiting
         {
             get
             {
@@ -170,45 +107,16 @@ namespace UnityEngine
                 {
                     return true;
                 }
-                Reset();
+                _deadline = -1.0;
                 return false;
             }
         }
-
-        public override void Reset()
-        {
-            _deadline = -1.0;
-        }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
+    // A running coroutine and what it waits for: null (next frame), WaitForSeconds or WaitForSecondsRealtime.
+    public sealed class Coroutine
     {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
-    }
-
-    // A running coroutine: a stack of enumerators (nested IEnumerators run inline) and what it waits for.
-    public sealed class Coroutine : YieldInstruction
-    {
-        private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+        private readonly IEnumerator _routine;
         private object _wait;
         private int _resumeFrame;
         private double _resumeTime;
@@ -216,20 +124,15 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Routine = routine;
-            _stack.Push(routine);
+            _routine = routine;
         }
 
         internal MonoBehaviour Owner { get; }
-        internal IEnumerator Routine { get; }
         internal bool IsDone { get; private set; }
-
-        internal bool IsReadyAtEndOfFrame() => !IsDone && _wait is WaitForEndOfFrame && Time.frameCount >= _resumeFrame;
 
         internal void Stop()
         {
             IsDone = true;
-            _stack.Clear();
             _wait = null;
         }
 
@@ -243,12 +146,8 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.TimeExact >= _resumeTime;
-                case WaitForEndOfFrame _:
-                    return false;
-                case Coroutine other:
-                    return other.IsDone;
-                case CustomYieldInstruction custom:
-                    return !custom.keepWaiting;
+                case WaitForSecondsRealtime realtime:
+                    return !realtime.keepWaiting;
                 default:
                     return true;
             }
@@ -257,43 +156,31 @@ namespace UnityEngine
         // Runs the coroutine until it yields something to wait for, ends, or is stopped.
         internal void Step()
         {
-            while (!IsDone)
+            if (IsDone)
             {
-                IEnumerator top = _stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e, Owner);
-                    Stop();
-                    return;
-                }
-                if (IsDone)
-                {
-                    return;
-                }
-                if (!moved)
-                {
-                    _stack.Pop();
-                    if (_stack.Count == 0)
-                    {
-                        Stop();
-                        return;
-                    }
-                    continue;
-                }
-                object yielded = top.Current;
-                if (yielded is IEnumerator nested && !(yielded is CustomYieldInstruction))
-                {
-                    _stack.Push(nested);
-                    continue;
-                }
-                Wait(yielded);
                 return;
             }
+            bool moved;
+            try
+            {
+                moved = _routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                Stop();
+                return;
+            }
+            if (IsDone)
+            {
+                return;
+            }
+            if (!moved)
+            {
+                Stop();
+                return;
+            }
+            Wait(_routine.Current);
         }
 
         private void Wait(object yielded)
@@ -305,12 +192,9 @@ namespace UnityEngine
                 case WaitForSeconds seconds:
                     _resumeTime = Time.TimeExact + seconds.Seconds;
                     break;
-                case WaitForEndOfFrame _:
-                    _resumeFrame = Time.frameCount;
-                    break;
-                case CustomYieldInstruction custom:
-                    // Asking once starts timers such as WaitForSecondsRealtime's at the moment of the yield.
-                    _ = custom.keepWaiting;
+                case WaitForSecondsRealtime realtime:
+                    // Asking once starts its timer at the moment of the yield.
+                    _ = realtime.keepWaiting;
                     break;
             }
         }

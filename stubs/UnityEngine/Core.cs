@@ -11,10 +11,7 @@ namespace UnityEngine
         private static float _timeScale = 1f;
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float time => (float)_time;
         public static float unscaledTime => (float)_unscaledTime;
-        public static float realtimeSinceStartup => (float)_unscaledTime;
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -36,7 +33,6 @@ namespace UnityEngine
 
         internal static void Advance(float seconds)
         {
-            unscaledDeltaTime = seconds;
             deltaTime = seconds * _timeScale;
             _unscaledTime += seconds;
             _time += deltaTime;
@@ -49,7 +45,6 @@ namespace UnityEngine
             _unscaledTime = 0.0;
             _timeScale = 1f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             frameCount = 0;
         }
     }
@@ -58,13 +53,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = Math.Max(1, width);
             Screen.height = Math.Max(1, height);
-            fullScreen = fullscreen;
         }
 
         internal static void ResetState()
@@ -73,17 +66,6 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType
-    {
-        Error = 0,
-        Assert = 1,
-        Warning = 2,
-        Log = 3,
-        Exception = 4
-    }
-
-    public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
     public static class Application
     {
         private static readonly string _defaultDataPath = Path.Combine(
@@ -91,12 +73,8 @@ namespace UnityEngine
 
         private static string _persistentDataPath = _defaultDataPath;
 
-        public static event LogCallback logMessageReceived;
-
         public static string persistentDataPath => _persistentDataPath;
         public static string version => "0.1.0";
-        public static string productName => "adventure-game";
-        public static bool isPlaying => true;
 
         // Stand-in only: the last URL given to OpenURL.
         public static string LastOpenedUrl { get; private set; }
@@ -113,29 +91,8 @@ namespace UnityEngine
             LastOpenedUrl = url;
         }
 
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            LogCallback handlers = logMessageReceived;
-            if (handlers == null)
-            {
-                return;
-            }
-            foreach (LogCallback handler in handlers.GetInvocationList())
-            {
-                try
-                {
-                    handler(condition, stackTrace, type);
-                }
-                catch (Exception e)
-                {
-                    Console.Out.WriteLine("[Exception] " + e.GetType().FullName + ": " + e.Message);
-                }
-            }
-        }
-
         internal static void ResetState()
         {
-            logMessageReceived = null;
             LastOpenedUrl = null;
             _persistentDataPath = _defaultDataPath;
         }
@@ -143,16 +100,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Write(LogType.Log, Format(message), "");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Write(LogType.Warning, Format(message), "");
+        public static void Log(object message) => Write("[Log] ", message);
+        public static void LogWarning(object message) => Write("[Warning] ", message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogError(object message) => Write(LogType.Error, Format(message), "");
+        public static void LogError(object message) => Write("[Error] ", message);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogFormat(Object context, string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
         public static void LogException(Exception exception)
         {
@@ -160,68 +112,33 @@ namespace UnityEngine
             {
                 return;
             }
-            Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");
+            Console.Out.WriteLine("[Exception] " + exception.GetType().FullName + ": " + exception.Message);
         }
 
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-
-        private static string Format(object message)
+        private static void Write(string prefix, object message)
         {
-            return message == null ? "Null" : message.ToString();
-        }
-
-        private static void Write(LogType type, string message, string stackTrace)
-        {
-            string prefix;
-            switch (type)
-            {
-                case LogType.Warning:
-                    prefix = "[Warning] ";
-                    break;
-                case LogType.Error:
-                case LogType.Assert:
-                    prefix = "[Error] ";
-                    break;
-                case LogType.Exception:
-                    prefix = "[Exception] ";
-                    break;
-                default:
-                    prefix = "[Log] ";
-                    break;
-            }
-            Console.Out.WriteLine(prefix + message);
-            Application.RaiseLog(message, stackTrace, type);
+            Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
         }
     }
 
     public enum CursorMode
     {
-        Auto = 0,
-        ForceSoftware = 1
+        Auto = 0
     }
 
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
-
-        // Stand-in only: what the last SetCursor call applied.
+        // Stand-in only: the texture the last SetCursor call applied.
         public static Texture2D CurrentTexture { get; private set; }
-        public static Vector2 CurrentHotspot { get; private set; }
-        public static CursorMode CurrentMode { get; private set; }
 
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
             CurrentTexture = texture;
-            CurrentHotspot = hotspot;
-            CurrentMode = cursorMode;
         }
 
         internal static void ResetState()
         {
-            visible = true;
             CurrentTexture = null;
-            CurrentHotspot = Vector2.zero;
-            CurrentMode = CursorMode.Auto;
         }
     }
 
@@ -237,30 +154,11 @@ namespace UnityEngine
         public static void DrawWireCube(Vector3 center, Vector3 size)
         {
         }
-
-        public static void DrawCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawWireSphere(Vector3 center, float radius)
-        {
-        }
-
-        public static void DrawSphere(Vector3 center, float radius)
-        {
-        }
     }
 
     public static class Random
     {
-        private static System.Random _rng = new System.Random();
-
-        public static float value => (float)_rng.NextDouble();
-
-        public static void InitState(int seed)
-        {
-            _rng = new System.Random(seed);
-        }
+        private static readonly System.Random _rng = new System.Random();
 
         public static int Range(int minInclusive, int maxExclusive)
         {
@@ -273,11 +171,6 @@ namespace UnityEngine
                 return maxExclusive + 1 + _rng.Next(minInclusive - maxExclusive);
             }
             return _rng.Next(minInclusive, maxExclusive);
-        }
-
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (maxInclusive - minInclusive) * (float)_rng.NextDouble();
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not the engine): the player loop a host drives (EngineHost) and SceneManagement.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -11,17 +10,12 @@ namespace UnityEngine
 {
     internal sealed class SceneRecord
     {
-        public SceneRecord(string name, int handle, int buildIndex)
+        public SceneRecord(string name)
         {
             Name = name;
-            Handle = handle;
-            BuildIndex = buildIndex;
         }
 
         public string Name { get; }
-        public int Handle { get; }
-        public int BuildIndex { get; }
-        public bool IsLoaded { get; set; }
     }
 
     public static class EngineHost
@@ -47,16 +41,10 @@ namespace UnityEngine
         private static readonly List<Component> _loop = new List<Component>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<Object> _pendingDestroy = new List<Object>();
-        private static readonly List<KeyValuePair<Object, double>> _timedDestroy = new List<KeyValuePair<Object, double>>();
         private static readonly Dictionary<string, Action> _sceneBuilders = new Dictionary<string, Action>();
-        private static readonly List<string> _sceneOrder = new List<string>();
-        private static readonly List<SceneRecord> _loadedScenes = new List<SceneRecord>();
         private static readonly Dictionary<Assembly, MethodInfo[]> _initializers = new Dictionary<Assembly, MethodInfo[]>();
         private static string _pendingScene;
-        private static LoadSceneMode _pendingMode;
-        private static int _nextSceneHandle;
         private static bool _building;
-        private static SceneRecord _buildingScene;
 
         static EngineHost()
         {
@@ -65,7 +53,6 @@ namespace UnityEngine
 
         internal static SceneRecord ActiveScene { get; private set; }
         internal static SceneRecord DontDestroyScene { get; private set; }
-        internal static bool IsBuilding => _building;
 
         // Live components in creation order (callers must not run game code while iterating).
         internal static List<Component> AllComponents => _components;
@@ -75,7 +62,6 @@ namespace UnityEngine
         {
             _pendingScene = null;
             _building = false;
-            _buildingScene = null;
             DestroyNow(_gameObjects.Where(g => !g.IsDestroyed && g.transform.parent is null).ToArray());
             foreach (GameObject go in _gameObjects)
             {
@@ -98,10 +84,7 @@ namespace UnityEngine
             _loop.Clear();
             _coroutines.Clear();
             _pendingDestroy.Clear();
-            _timedDestroy.Clear();
             _sceneBuilders.Clear();
-            _sceneOrder.Clear();
-            _loadedScenes.Clear();
             _pendingScene = null;
             CreateBaseScenes();
             Time.ResetState();
@@ -120,19 +103,14 @@ namespace UnityEngine
             {
                 throw new ArgumentException("A scene needs a name.", nameof(name));
             }
-            if (!_sceneBuilders.ContainsKey(name))
-            {
-                _sceneOrder.Add(name);
-            }
             _sceneBuilders[name] = build;
         }
 
-        // Loads the first scene, then runs the [RuntimeInitializeOnLoadMethod] AfterSceneLoad methods.
+        // Loads the first scene, then runs the [RuntimeInitializeOnLoadMethod] (AfterSceneLoad) methods.
         public static void Start(string sceneName)
         {
-            RunRuntimeInitializers(false);
-            LoadSceneNow(sceneName, LoadSceneMode.Single);
-            RunRuntimeInitializers(true);
+            LoadSceneNow(sceneName);
+            RunRuntimeInitializers();
         }
 
         public static void RunFrame(float seconds)
@@ -141,15 +119,14 @@ namespace UnityEngine
             Time.Advance(Math.Max(0f, seconds));
             RunStarts();
             RunLoop(m => m.Update);
-            RunCoroutines(false);
+            RunCoroutines();
             RunLoop(m => m.LateUpdate);
-            RunCoroutines(true);
             ProcessDestroys();
             if (_pendingScene != null)
             {
                 string next = _pendingScene;
                 _pendingScene = null;
-                LoadSceneNow(next, _pendingMode);
+                LoadSceneNow(next);
                 ProcessDestroys();
             }
             UnityEngine.InputSystem.InputState.EndFrame();
@@ -160,7 +137,7 @@ namespace UnityEngine
         internal static void RegisterGameObject(GameObject go)
         {
             _gameObjects.Add(go);
-            go.OwnScene = _buildingScene ?? ActiveScene;
+            go.OwnScene = ActiveScene;
         }
 
         internal static void RegisterComponent(Component component)
@@ -194,7 +171,7 @@ namespace UnityEngine
             }
         }
 
-        // Brings a component's Awake/OnEnable/OnDisable in line with its object's and its own state.
+        // Brings a component's Awake/OnEnable/OnDisable in line with its object's state.
         internal static void RefreshComponent(Component c)
         {
             if (_building || c.IsDestroyed || c.gameObject is null)
@@ -221,16 +198,10 @@ namespace UnityEngine
                     return;
                 }
             }
-            bool wanted = IsEnabled(c) && go.activeInHierarchy;
-            if (wanted && !c.EnableDelivered)
+            if (!c.EnableDelivered)
             {
                 c.EnableDelivered = true;
                 Call(c, m.OnEnable);
-            }
-            else if (!wanted && c.EnableDelivered)
-            {
-                c.EnableDelivered = false;
-                Call(c, m.OnDisable);
             }
         }
 
@@ -245,7 +216,7 @@ namespace UnityEngine
                     {
                         if (c is MonoBehaviour behaviour)
                         {
-                            StopCoroutines(behaviour, null);
+                            StopCoroutines(behaviour);
                         }
                     }
                 }
@@ -282,17 +253,6 @@ namespace UnityEngine
 
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
-            if (type.IsAssignableFrom(typeof(GameObject)))
-            {
-                for (int i = 0; i < _gameObjects.Count; i++)
-                {
-                    GameObject go = _gameObjects[i];
-                    if (!go.IsDestroyed && (includeInactive || go.activeInHierarchy))
-                    {
-                        yield return go;
-                    }
-                }
-            }
             for (int i = 0; i < _components.Count; i++)
             {
                 Component c = _components[i];
@@ -332,16 +292,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            return RootsOf(go.OwnScene).TakeWhile(g => !ReferenceEquals(g, go)).Count();
-        }
-
-        internal static GameObject[] RootsOf(SceneRecord scene)
-        {
-            return _gameObjects.Where(g => !g.IsDestroyed && g.transform.parent is null && g.OwnScene == scene).ToArray();
-        }
-
         internal static void MarkDontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -354,7 +304,7 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
             if (obj is null || obj.IsDestroyed || obj.IsDestroyPending)
             {
@@ -365,35 +315,12 @@ namespace UnityEngine
                 Debug.LogError("Destroying the Transform component is not permitted; destroy the GameObject instead.");
                 return;
             }
-            if (delay > 0f)
-            {
-                _timedDestroy.Add(new KeyValuePair<Object, double>(obj, Time.TimeExact + delay));
-                return;
-            }
             obj.IsDestroyPending = true;
             _pendingDestroy.Add(obj);
         }
 
-        internal static void DestroyImmediate(Object obj)
-        {
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying the Transform component is not permitted; destroy the GameObject instead.");
-                return;
-            }
-            DestroyNow(new[] { obj });
-        }
-
         private static void ProcessDestroys()
         {
-            for (int i = _timedDestroy.Count - 1; i >= 0; i--)
-            {
-                if (Time.TimeExact >= _timedDestroy[i].Value)
-                {
-                    ScheduleDestroy(_timedDestroy[i].Key, 0f);
-                    _timedDestroy.RemoveAt(i);
-                }
-            }
             // OnDestroy may destroy more objects; those go in the same end of frame.
             for (int pass = 0; pass < 100 && _pendingDestroy.Count > 0; pass++)
             {
@@ -456,7 +383,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour behaviour)
                 {
-                    StopCoroutines(behaviour, null);
+                    StopCoroutines(behaviour);
                 }
             }
             foreach (Component c in components)
@@ -511,19 +438,18 @@ namespace UnityEngine
             _coroutines.Add(coroutine);
         }
 
-        // Stops the owner's coroutines (only the one started from routine, when given).
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in _coroutines)
             {
-                if (ReferenceEquals(co.Owner, owner) && (routine == null || ReferenceEquals(co.Routine, routine)))
+                if (ReferenceEquals(co.Owner, owner))
                 {
                     co.Stop();
                 }
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine co in _coroutines.ToArray())
             {
@@ -536,7 +462,7 @@ namespace UnityEngine
                     co.Stop();
                     continue;
                 }
-                if (endOfFrame ? co.IsReadyAtEndOfFrame() : co.IsReady())
+                if (co.IsReady())
                 {
                     co.Step();
                 }
@@ -549,11 +475,6 @@ namespace UnityEngine
         private static bool CanRun(Component c)
         {
             return !c.IsDestroyed && c.EnableDelivered && c.gameObject.activeInHierarchy;
-        }
-
-        private static bool IsEnabled(Component c)
-        {
-            return !(c is Behaviour b) || b.enabled;
         }
 
         private static void RunStarts()
@@ -570,11 +491,7 @@ namespace UnityEngine
                     }
                     any = true;
                     c.Started = true;
-                    object result = Call(c, MessagesOf(c.GetType()).Start);
-                    if (result is IEnumerator routine && c is MonoBehaviour behaviour && CanRun(c))
-                    {
-                        behaviour.StartCoroutine(routine);
-                    }
+                    Call(c, MessagesOf(c.GetType()).Start);
                 }
                 if (!any)
                 {
@@ -594,20 +511,19 @@ namespace UnityEngine
             }
         }
 
-        private static object Call(Component c, MethodInfo method)
+        private static void Call(Component c, MethodInfo method)
         {
             if (method == null)
             {
-                return null;
+                return;
             }
             try
             {
-                return method.Invoke(c, null);
+                method.Invoke(c, null);
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogException(e.InnerException ?? e, c);
-                return null;
+                Debug.LogException(e.InnerException ?? e);
             }
         }
 
@@ -652,62 +568,34 @@ namespace UnityEngine
 
         private static void CreateBaseScenes()
         {
-            ActiveScene = new SceneRecord("", ++_nextSceneHandle, -1) { IsLoaded = true };
-            DontDestroyScene = new SceneRecord("DontDestroyOnLoad", ++_nextSceneHandle, -1) { IsLoaded = true };
+            ActiveScene = new SceneRecord("");
+            DontDestroyScene = new SceneRecord("DontDestroyOnLoad");
         }
 
-        internal static bool RequestSceneLoad(string name, LoadSceneMode mode)
+        internal static void RequestSceneLoad(string name)
         {
             if (name == null || !_sceneBuilders.ContainsKey(name))
             {
                 Debug.LogError("[SceneManager] Escena '" + name + "' no registrada.");
-                return false;
+                return;
             }
             _pendingScene = name;
-            _pendingMode = mode;
-            return true;
         }
 
-        internal static Scene FindLoadedScene(string name)
-        {
-            foreach (SceneRecord record in _loadedScenes)
-            {
-                if (record.Name == name)
-                {
-                    return new Scene(record);
-                }
-            }
-            return default;
-        }
-
-        private static void LoadSceneNow(string name, LoadSceneMode mode)
+        // Single mode: every object outside DontDestroyOnLoad goes, then the scene is built.
+        private static void LoadSceneNow(string name)
         {
             if (name == null || !_sceneBuilders.TryGetValue(name, out Action build))
             {
                 Debug.LogError("[SceneManager] Escena '" + name + "' no registrada.");
                 return;
             }
-            if (mode == LoadSceneMode.Single)
-            {
-                DestroyNow(_gameObjects.Where(g => !g.IsDestroyed && g.transform.parent is null && g.OwnScene != DontDestroyScene).ToArray());
-                UnityEngine.AI.NavMesh.ClearSurfaces();
-                SceneRecord[] unloaded = _loadedScenes.ToArray();
-                _loadedScenes.Clear();
-                foreach (SceneRecord old in unloaded)
-                {
-                    old.IsLoaded = false;
-                    SceneManager.RaiseUnloaded(new Scene(old));
-                }
-            }
+            DestroyNow(_gameObjects.Where(g => !g.IsDestroyed && g.transform.parent is null && g.OwnScene != DontDestroyScene).ToArray());
+            UnityEngine.AI.NavMesh.ClearSurfaces();
 
-            var record = new SceneRecord(name, ++_nextSceneHandle, _sceneOrder.IndexOf(name)) { IsLoaded = true };
-            _loadedScenes.Add(record);
-            if (mode == LoadSceneMode.Single)
-            {
-                ActiveScene = record;
-            }
+            var record = new SceneRecord(name);
+            ActiveScene = record;
             _building = true;
-            _buildingScene = record;
             try
             {
                 build?.Invoke();
@@ -719,7 +607,6 @@ namespace UnityEngine
             finally
             {
                 _building = false;
-                _buildingScene = null;
             }
 
             // Awake then OnEnable per component, object by object in creation order; inactive ones wait.
@@ -734,10 +621,10 @@ namespace UnityEngine
                     RefreshComponent(c);
                 }
             }
-            SceneManager.RaiseLoaded(new Scene(record), mode);
+            SceneManager.RaiseLoaded(new Scene(record), LoadSceneMode.Single);
         }
 
-        private static void RunRuntimeInitializers(bool afterSceneLoad)
+        private static void RunRuntimeInitializers()
         {
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
@@ -752,11 +639,6 @@ namespace UnityEngine
                 }
                 foreach (MethodInfo method in methods)
                 {
-                    var attribute = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-                    if ((attribute.loadType == RuntimeInitializeLoadType.AfterSceneLoad) != afterSceneLoad)
-                    {
-                        continue;
-                    }
                     try
                     {
                         method.Invoke(null, null);
@@ -842,11 +724,10 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         private readonly SceneRecord _record;
 
@@ -856,34 +737,13 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => _record?.Name;
-        public bool isLoaded => _record != null && _record.IsLoaded;
-        public int handle => _record?.Handle ?? 0;
-        public int buildIndex => _record?.BuildIndex ?? -1;
-        public int rootCount => GetRootGameObjects().Length;
-
-        public bool IsValid() => _record != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return _record == null ? new GameObject[0] : EngineHost.RootsOf(_record);
-        }
-
-        public static bool operator ==(Scene a, Scene b) => ReferenceEquals(a._record, b._record);
-        public static bool operator !=(Scene a, Scene b) => !(a == b);
-
-        public bool Equals(Scene other) => this == other;
-        public override bool Equals(object other) => other is Scene s && this == s;
-        public override int GetHashCode() => handle;
     }
 
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
 
         public static Scene GetActiveScene() => new Scene(EngineHost.ActiveScene);
-
-        public static Scene GetSceneByName(string name) => EngineHost.FindLoadedScene(name);
 
         // The load happens at the end of the current frame.
         public static void LoadScene(string sceneName)
@@ -893,7 +753,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            EngineHost.RequestSceneLoad(sceneName, mode);
+            EngineHost.RequestSceneLoad(sceneName);
         }
 
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
@@ -916,30 +776,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        internal static void RaiseUnloaded(Scene scene)
-        {
-            UnityAction<Scene> handlers = sceneUnloaded;
-            if (handlers == null)
-            {
-                return;
-            }
-            foreach (UnityAction<Scene> handler in handlers.GetInvocationList())
-            {
-                try
-                {
-                    handler(scene);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-        }
-
         internal static void ResetEvents()
         {
             sceneLoaded = null;
-            sceneUnloaded = null;
         }
     }
 }

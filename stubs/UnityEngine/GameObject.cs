@@ -13,15 +13,7 @@ namespace UnityEngine
         private bool _activeSelf = true;
         private string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        public GameObject(string name) : this(name, Type.EmptyTypes)
-        {
-        }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             SetName(name);
             _transform = new Transform();
@@ -29,10 +21,6 @@ namespace UnityEngine
             _components.Add(_transform);
             EngineHost.RegisterGameObject(this);
             EngineHost.RegisterComponent(_transform);
-            foreach (Type type in components ?? Type.EmptyTypes)
-            {
-                AddComponent(type);
-            }
         }
 
         // Components in the order they were added (the Transform first).
@@ -57,7 +45,7 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = _transform; !(t is null); t = t.ParentInternal)
+                for (Transform t = _transform; !(t is null); t = t.parent)
                 {
                     if (!t.gameObject._activeSelf)
                     {
@@ -69,8 +57,6 @@ namespace UnityEngine
         }
 
         public Scene scene => new Scene(_transform.root.gameObject.OwnScene);
-
-        public GameObject gameObject => this;
 
         public static GameObject Find(string name)
         {
@@ -152,19 +138,17 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                Type required = require.m_Type0;
+                if (!(FindComponent(required) is null))
                 {
-                    if (required == null || !(FindComponent(required) is null))
-                    {
-                        continue;
-                    }
-                    if (required.IsAbstract || required.IsInterface)
-                    {
-                        Debug.LogError("'" + componentType.Name + "' requires a '" + required.Name + "' on '" + name + "', which is abstract and cannot be added.");
-                        continue;
-                    }
-                    AddComponent(required);
+                    continue;
                 }
+                if (required.IsAbstract)
+                {
+                    Debug.LogError("'" + componentType.Name + "' requires a '" + required.Name + "' on '" + name + "', which is abstract and cannot be added.");
+                    continue;
+                }
+                AddComponent(required);
             }
         }
 
@@ -201,12 +185,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(Type type)
-        {
-            Component found = FindComponent(type);
-            return found is null ? null : found;
-        }
-
         public T GetComponent<T>()
         {
             foreach (Component c in _components)
@@ -219,39 +197,22 @@ namespace UnityEngine
             return default;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var result = new List<T>();
-            CollectComponents(result);
-            return result.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            CollectComponents(results);
-        }
-
-        private void CollectComponents<T>(List<T> results)
-        {
             foreach (Component c in _components)
             {
                 if (!c.IsDestroyed && c is T match)
                 {
-                    results.Add(match);
+                    result.Add(match);
                 }
             }
+            return result.ToArray();
         }
 
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
-            for (Transform t = _transform; !(t is null); t = t.ParentInternal)
+            for (Transform t = _transform; !(t is null); t = t.parent)
             {
                 GameObject go = t.gameObject;
                 if (!includeInactive && !go.activeInHierarchy)
@@ -282,32 +243,6 @@ namespace UnityEngine
                 }
             }
             return default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            foreach (GameObject go in EngineHost.Subtree(this))
-            {
-                if (includeInactive || go.activeInHierarchy)
-                {
-                    go.CollectComponents(result);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (Transform t = _transform; !(t is null); t = t.ParentInternal)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    t.gameObject.CollectComponents(result);
-                }
-            }
-            return result.ToArray();
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not the engine): UnityEngine.Object with destroyed-object null semantics and object lookup.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,8 +11,7 @@ namespace UnityEngine
 
     public enum FindObjectsSortMode
     {
-        None = 0,
-        InstanceID = 1
+        None = 0
     }
 
     public class Object
@@ -43,8 +41,6 @@ namespace UnityEngine
         // Resource path the object was loaded from, if any (written back by JsonUtility).
         internal string ResourcePath { get; set; }
 
-        internal int InstanceId => _instanceId;
-
         internal virtual string GetName() => _name;
 
         internal virtual void SetName(string value)
@@ -52,21 +48,9 @@ namespace UnityEngine
             _name = value ?? "";
         }
 
-        public int GetInstanceID() => _instanceId;
-
         public static void Destroy(Object obj)
         {
-            EngineHost.ScheduleDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            EngineHost.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            EngineHost.DestroyImmediate(obj);
+            EngineHost.ScheduleDestroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -88,11 +72,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
-        {
-            return FindObjectsByType<T>(FindObjectsInactive.Exclude, sortMode);
-        }
-
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object
         {
             var result = new List<T>();
@@ -100,7 +79,6 @@ namespace UnityEngine
             {
                 result.Add((T)found);
             }
-            // Creation order is instance-id order, so both sort modes give the same list.
             return result.ToArray();
         }
 
@@ -116,8 +94,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object x, Object y) => !(x == y);
-
-        public static implicit operator bool(Object exists) => !(exists is null) && !exists.IsDestroyed;
 
         public override bool Equals(object other)
         {

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
-
         public abstract Bounds bounds { get; }
 
         // Only enabled colliders on active objects take part, as in the physics world.
@@ -42,9 +39,8 @@ namespace UnityEngine
             get
             {
                 Vector3 scale = transform.lossyScale;
-                Vector3 center = transform.position + Vector3.Scale(offset, scale);
                 var extent = new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f);
-                return new Bounds(center, extent);
+                return new Bounds(transform.position, extent);
             }
         }
     }
@@ -52,7 +48,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int AllLayers = -1;
-        public const int DefaultRaycastLayers = ~(1 << 2);
 
         // Candidates are checked latest-created first, so of overlapping colliders the newest wins.
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = AllLayers)
@@ -66,20 +61,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = AllLayers)
-        {
-            var result = new List<Collider2D>();
-            List<Component> all = EngineHost.AllComponents;
-            for (int i = all.Count - 1; i >= 0; i--)
-            {
-                if (Hits(all[i], point, layerMask))
-                {
-                    result.Add((Collider2D)all[i]);
-                }
-            }
-            return result.ToArray();
         }
 
         private static bool Hits(Component c, Vector2 point, int layerMask)

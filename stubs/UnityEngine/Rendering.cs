@@ -5,21 +5,15 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public Color color { get; set; } = Color.white;
 
-        // The sprite's local bounds (pivot offset included, mirrored by the flips), scaled by lossyScale, at the position.
-        public override Bounds bounds
+        // The sprite's local bounds (pivot offset included, mirrored by flipX), scaled by lossyScale, at the position.
+        public Bounds bounds
         {
             get
             {
@@ -33,10 +27,6 @@ namespace UnityEngine
                 if (flipX)
                 {
                     offset.x = -offset.x;
-                }
-                if (flipY)
-                {
-                    offset.y = -offset.y;
                 }
                 Vector3 size = Vector3.Scale(local.size, scale);
                 size = new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z));

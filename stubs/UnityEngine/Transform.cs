@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (not the engine): Transform hierarchy (no rotation) and RectTransform screen layout.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         private readonly List<Transform> _children = new List<Transform>();
         private Transform _parent;
@@ -16,7 +15,6 @@ namespace UnityEngine
         {
         }
 
-        internal Transform ParentInternal => _parent;
         internal List<Transform> Children => _children;
 
         // World position is the parent's world position plus the local offset (no rotation, scale not applied).
@@ -40,11 +38,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent is null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value, true);
-        }
+        public Transform parent => _parent;
 
         public Transform root
         {
@@ -68,11 +62,6 @@ namespace UnityEngine
                 throw new ArgumentOutOfRangeException(nameof(index), "Transform child out of bounds");
             }
             return _children[index];
-        }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
         }
 
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -154,27 +143,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex()
-        {
-            return _parent is null ? EngineHost.RootIndex(gameObject) : _parent._children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent is null)
-            {
-                return;
-            }
-            _parent._children.Remove(this);
-            _parent._children.Insert(Math.Clamp(index, 0, _parent._children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
-
         // Used when a RectTransform replaces this Transform on the same GameObject.
         internal void TakeOver(Transform old)
         {
@@ -216,28 +184,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchoredPosition { get; set; }
 
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set
-            {
-                Vector2 change = value - offsetMin;
-                sizeDelta -= change;
-                anchoredPosition += Vector2.Scale(change, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set
-            {
-                Vector2 change = value - offsetMax;
-                sizeDelta += change;
-                anchoredPosition += Vector2.Scale(change, pivot);
-            }
-        }
-
         // Local rectangle around the pivot.
         public Rect rect
         {
@@ -267,7 +213,7 @@ namespace UnityEngine
         // A RectTransform under a non-RectTransform parent (a root canvas) covers the screen.
         internal Rect GetScreenRect()
         {
-            if (!(ParentInternal is RectTransform parentRect))
+            if (!(parent is RectTransform parentRect))
             {
                 return new Rect(0f, 0f, Screen.width, Screen.height);
             }

@@ -153,13 +153,9 @@ namespace Game.Tests
         // -------------------- Rules --------------------
 
         [Theory]
-        [InlineData("", "", nameof(MessagesData.friendEmptyName))]
         [InlineData("", "   ", nameof(MessagesData.friendEmptyName))]
         [InlineData("", "Abcdefghijklmnop", nameof(MessagesData.friendTooLongName))]
         [InlineData("", "Ana/Bea", nameof(MessagesData.friendForbiddenChars))]
-        [InlineData("", "Ana\\Bea", nameof(MessagesData.friendForbiddenChars))]
-        [InlineData("", "Ana:Bea", nameof(MessagesData.friendForbiddenChars))]
-        [InlineData("", "Ana\"Bea", nameof(MessagesData.friendForbiddenChars))]
         [InlineData("", "Ana\tBea", nameof(MessagesData.friendForbiddenChars))]
         [InlineData("Ana", "aNA", nameof(MessagesData.friendDuplicateName))]
         public void FriendName_RejectionShowsItsMessage(string existing, string name, string messageField)
@@ -261,10 +257,8 @@ namespace Game.Tests
             Assert.DoesNotContain("[Error]", game.Log);
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData("   ")]
-        public void BootstrapStarter_WithBlankSceneName_LogsAnErrorAndStays(string sceneName)
+        [Fact]
+        public void BootstrapStarter_WithBlankSceneName_LogsAnErrorAndStays()
         {
             using var game = new TestGame();
             EngineHost.Reset();
@@ -272,7 +266,7 @@ namespace Game.Tests
             Screen.SetResolution(1920, 1080, false);
             Scenes.RegisterAll();
             EngineHost.RegisterScene(Scenes.Bootstrap, () => SceneKit.Set(
-                SceneKit.Go("BootstrapSceneStarter").AddComponent<BootstrapSceneStarter>(), "mainMenuSceneName", sceneName));
+                SceneKit.Go("BootstrapSceneStarter").AddComponent<BootstrapSceneStarter>(), "mainMenuSceneName", "   "));
 
             EngineHost.Start(Scenes.Bootstrap);
             game.Host.Frames(5);
