@@ -37,9 +37,6 @@ namespace Example
             _output = output ?? TextWriter.Null;
         }
 
-        /// <summary>Número de frames corridos desde Boot.</summary>
-        public int FrameCount { get; private set; }
-
         /// <summary>
         /// Arranca el juego desde cero: reinicia el motor, fija la carpeta de datos (null = la de por
         /// defecto) y la pantalla 1920x1080, registra las escenas, carga "Bootstrap" y corre frames
@@ -48,7 +45,6 @@ namespace Example
         public void Boot(string dataPath)
         {
             EngineHost.Reset();
-            FrameCount = 0;
             if (dataPath != null)
             {
                 Application.SetPersistentDataPath(dataPath);
@@ -70,7 +66,6 @@ namespace Example
             for (int i = 0; i < n; i++)
             {
                 EngineHost.RunFrame(FrameSeconds);
-                FrameCount++;
             }
         }
 
@@ -190,7 +185,7 @@ namespace Example
         // -------------------- Ratón --------------------
 
         /// <summary>Mueve el ratón a (x, y) en píxeles de pantalla y pulsa y suelta el botón izquierdo.</summary>
-        public void Click(float x, float y)
+        private void Click(float x, float y)
         {
             Mouse.current.SetPosition(new Vector2(x, y));
             ClickButton(MouseButton.Left);
