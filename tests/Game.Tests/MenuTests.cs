@@ -126,6 +126,15 @@ namespace Game.Tests
             Assert.Equal("InGame", game.State("menu context"));
         }
 
+        [Fact]
+        public void VersionText_ShowsSceneAndVersion()
+        {
+            using var game = new TestGame();
+            game.Run("frames 1");
+
+            Assert.Equal("MainMenu | v" + Application.version, GameObject.Find("VersionText").GetComponent<TMP_Text>().text);
+        }
+
         [Theory]
         [InlineData("WebPortfolio", "https://www.portfolio.example")]
         [InlineData("WebStudio", "https://www.studio-site.example")]

@@ -201,6 +201,21 @@ namespace Game.Tests
             AssertNear(new Vector2(8f, -3f), CharacterPosition(game), 0.1f);
         }
 
+        [Fact]
+        public void MenuStartReturnsToTheMainMenuAndLiftsThePause()
+        {
+            using var game = new TestGame();
+            game.Run("press Iniciar", "frames 2", "press HudPause");
+
+            game.Run("press MenuStart", "frames 2");
+
+            Assert.Equal("MainMenu", game.State("scene"));
+            Assert.Equal("OutGame", game.State("menu context"));
+            Assert.Equal("World", game.State("gameplay context"));
+            Assert.Equal("1.00", game.State("timeScale"));
+            Assert.Equal("outgame_off", game.State("cursor texture"));
+        }
+
         [Theory]
         [InlineData("key Escape")]
         [InlineData("click 200 540")]
