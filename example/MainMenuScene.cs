@@ -55,7 +55,7 @@ namespace Example
 
         private static void BuildMenu(Transform canvas, FriendsPopupController friendsPopup)
         {
-            SceneKit.Text("GameTitle", canvas, 0f, 360f, 800f, 100f, "NORDERIA");
+            SceneKit.Text("GameTitle", canvas, 0f, 360f, 800f, 100f, "Aventura");
 
             var iniciar = MenuButton("Iniciar", canvas, 0f, 200f, "Iniciar");
             var changer = iniciar.gameObject.AddComponent<TempSceneChanger>();
@@ -175,15 +175,7 @@ namespace Example
             root.gameObject.AddComponent<Image>().color = DimColor;
             var window = SceneKit.Panel("FriendConfirmWindow", root, 0f, 0f, 700f, 350f);
             window.color = WindowColor;
-            SceneKit.Text("FriendConfirmText", window.transform, 0f, 80f, 640f, 60f, "¿Seguro que quieres borrar este amigo?");
-            var yes = SceneKit.Button("FriendConfirmYes", window.transform, -150f, -80f, 240f, 70f, "Sí, borrar");
-            var no = SceneKit.Button("FriendConfirmNo", window.transform, 150f, -80f, 240f, 70f, "Cancelar");
-
-            var controller = root.gameObject.AddComponent<ConfirmationPopupController>();
-            SceneKit.Set(controller, "panelRoot", root.gameObject);
-            SceneKit.Set(controller, "confirmButton", yes);
-            SceneKit.Set(controller, "cancelButton", no);
-            return controller;
+            return SharedUi.Confirmation(root.gameObject, window.transform, "FriendConfirm", "¿Seguro que quieres borrar este amigo?");
         }
 
         // -------------------- Lista de amigos --------------------

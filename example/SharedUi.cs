@@ -51,7 +51,7 @@ namespace Example
             SceneKit.Text("AchievementsPlaceholder", achievements, 0f, 0f, 900f, 60f, "Logros: todavía no hay logros.");
 
             var credits = SceneKit.Ui("CreditsContent", root, 0f, -10f, 1040f, 400f, false);
-            SceneKit.Text("CreditsPlaceholder", credits, 0f, 0f, 900f, 60f, "Créditos: un juego de NORDERIA.");
+            SceneKit.Text("CreditsPlaceholder", credits, 0f, 0f, 900f, 60f, "Créditos: próximamente.");
 
             var menuStart = SceneKit.Button("MenuStart", root, -200f, -320f, 300f, 70f, "Menú inicio");
             var volver = SceneKit.Button("Volver", root, 200f, -320f, 300f, 70f, "Volver");
@@ -103,13 +103,7 @@ namespace Example
             var popupImage = SceneKit.Panel("SlotConfirmPopup", content, 0f, 10f, OthersWidth, OthersHeight, false);
             popupImage.color = DimColor;
             var popup = popupImage.transform;
-            SceneKit.Text("SlotConfirmText", popup, 0f, 80f, 800f, 60f, "¿Borrar los datos de este slot?");
-            var yes = SceneKit.Button("SlotConfirmYes", popup, -150f, -60f, 240f, 70f, "Sí, borrar");
-            var no = SceneKit.Button("SlotConfirmNo", popup, 150f, -60f, 240f, 70f, "Cancelar");
-            var confirmation = popup.gameObject.AddComponent<ConfirmationPopupController>();
-            SceneKit.Set(confirmation, "panelRoot", popup.gameObject);
-            SceneKit.Set(confirmation, "confirmButton", yes);
-            SceneKit.Set(confirmation, "cancelButton", no);
+            var confirmation = Confirmation(popup.gameObject, popup, "SlotConfirm", "¿Borrar los datos de este slot?");
 
             var controller = content.gameObject.AddComponent<SaveLoadPanelController>();
             SceneKit.Set(controller, "slotButtons", slotButtons);
@@ -117,6 +111,23 @@ namespace Example
             SceneKit.Set(controller, "deleteButtons", deleteButtons);
             SceneKit.Set(controller, "deleteConfirmationPopup", confirmation);
             SceneKit.Set(controller, "feedbackText", feedback);
+            return controller;
+        }
+
+        /// <summary>
+        /// Pregunta, botones "&lt;name&gt;Yes"/"&lt;name&gt;No" dentro de window y el ConfirmationPopupController
+        /// en root (la raíz inactiva del popup).
+        /// </summary>
+        public static ConfirmationPopupController Confirmation(GameObject root, Transform window, string name, string question)
+        {
+            SceneKit.Text(name + "Text", window, 0f, 80f, 640f, 60f, question);
+            var yes = SceneKit.Button(name + "Yes", window, -150f, -80f, 240f, 70f, "Sí, borrar");
+            var no = SceneKit.Button(name + "No", window, 150f, -80f, 240f, 70f, "Cancelar");
+
+            var controller = root.AddComponent<ConfirmationPopupController>();
+            SceneKit.Set(controller, "panelRoot", root);
+            SceneKit.Set(controller, "confirmButton", yes);
+            SceneKit.Set(controller, "cancelButton", no);
             return controller;
         }
 

@@ -102,10 +102,10 @@ namespace Game.Tests
             game.Run("press Opciones");
 
             Assert.Equal("open, tab Options", game.State("others panel"));
-            Assert.Equal("Título de prueba", Text("OthersTitle"));
-            Assert.Equal("Créditos de prueba", Text("TabCreditsLabel"));
-            Assert.Equal("Volver de prueba", Text("VolverLabel"));
-            Assert.Equal("Amigo activo: Ana", Text("ActiveFriendText"));
+            Assert.Equal("Título de prueba", TestGame.Text("OthersTitle"));
+            Assert.Equal("Créditos de prueba", TestGame.Text("TabCreditsLabel"));
+            Assert.Equal("Volver de prueba", TestGame.Text("VolverLabel"));
+            Assert.Equal("Amigo activo: Ana", TestGame.Text("ActiveFriendText"));
             Assert.Null(GameObject.Find("MenuStart"));
             Assert.Equal("1.00", game.State("timeScale"));
             Assert.Equal("World", game.State("gameplay context"));
@@ -347,11 +347,6 @@ namespace Game.Tests
                 Assert.Equal(i != active, item.GetComponent<Button>().interactable);
                 Assert.Equal(i != active, item.GetComponent<Image>().color == Color.white);
             }
-        }
-
-        private static string Text(string name)
-        {
-            return GameObject.Find(name).GetComponent<TMP_Text>().text;
         }
 
         private static AppRoot[] AppRoots()

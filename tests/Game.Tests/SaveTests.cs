@@ -1,8 +1,5 @@
 using System.IO;
 using NORDERIA.Bootstrap;
-using TMPro;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -19,11 +16,6 @@ namespace Game.Tests
         {
             game.Run("press Iniciar");
             Assert.Equal("Game_Empty", game.State("scene"));
-        }
-
-        private static string Label(string name)
-        {
-            return GameObject.Find(name).GetComponent<TMP_Text>().text;
         }
 
         private static string[] SlotFiles(TestGame game)
@@ -47,11 +39,11 @@ namespace Game.Tests
 
             game.Run("press HudPause", "press TabSaveLoad");
             Assert.Equal("open, tab SaveLoad", game.State("others panel"));
-            Assert.Equal("Slot 1 · con datos · activo", Label("Slot1Label"));
+            Assert.Equal("Slot 1 · con datos · activo", TestGame.Text("Slot1Label"));
 
             game.Run("press Slot2");
             Assert.Equal("2", game.State("active slot"));
-            Assert.Equal("Slot 2 · vacío · activo", Label("Slot2Label"));
+            Assert.Equal("Slot 2 · vacío · activo", TestGame.Text("Slot2Label"));
 
             game.Run("press DeleteSlot1");
             Assert.Equal("open", game.State("slot confirmation"));
@@ -59,7 +51,7 @@ namespace Game.Tests
             game.Run("press SlotConfirmYes");
             Assert.Equal("closed", game.State("slot confirmation"));
             Assert.Equal("(none)", game.State("slots with data"));
-            Assert.Equal("Slot 1 · vacío", Label("Slot1Label"));
+            Assert.Equal("Slot 1 · vacío", TestGame.Text("Slot1Label"));
         }
 
         [Fact]

@@ -74,6 +74,12 @@ namespace Game.Tests
             return UnityEngine.Object.FindFirstObjectByType<T>(FindObjectsInactive.Include);
         }
 
+        /// <summary>The text of the active UI object with that name.</summary>
+        public static string Text(string name)
+        {
+            return GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text;
+        }
+
         public void Dispose()
         {
             EngineHost.Reset();
