@@ -28,7 +28,7 @@ namespace Example
         public const string CommandHint =
             "Comandos: wait S | frames N | mouse X Y | click X Y | down X Y | up | wclick X Y | rclick | mclick | " +
             "scroll N | press NOMBRE | type NOMBRE TEXTO | enter NOMBRE | key TECLA | mood set|base|hurry|restore [High|Balance|Down] | " +
-            "clock start S|pause|resume|stop|reset|warn S | think TEXTO | gate | state | quit";
+            "clock start S|pause|resume|stop|reset|warn S | think TEXTO | gate | state | screen | quit";
 
         private readonly TextWriter _output;
 
@@ -40,7 +40,8 @@ namespace Example
         /// <summary>
         /// Arranca el juego desde cero: reinicia el motor, fija la carpeta de datos (null = la de por
         /// defecto) y la pantalla 1920x1080, registra las escenas, carga "Bootstrap" y corre frames
-        /// hasta que la escena activa deja de ser "Bootstrap" (como mucho 50).
+        /// hasta que la escena activa deja de ser "Bootstrap" (como mucho 50), y uno más para que
+        /// corran los Start de la escena cargada, como antes del primer frame que se ve.
         /// </summary>
         public void Boot(string dataPath)
         {
@@ -59,6 +60,8 @@ namespace Example
             {
                 Frames(1);
             }
+
+            Frames(1);
         }
 
         public void Frames(int n)
@@ -164,6 +167,9 @@ namespace Example
                         break;
                     case "state":
                         StateReport.Print(_output);
+                        break;
+                    case "screen":
+                        StateReport.PrintScreen(_output);
                         break;
                     default:
                         Error($"Comando desconocido: '{args[0]}'.");

@@ -2,6 +2,7 @@
  * The host's "state" command: one labelled line for each thing that exists right now (scene,
  * contexts, cursor, mood and clock, friends and slots, the character, the camera, open panels,
  * texts on screen, the world input gate). Lines for things absent from the scene are skipped.
+ * And the "screen" command: what the screen would show, one line for each object that draws.
  */
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,6 +20,7 @@ using NORDERIA.UI.Inventory;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -40,6 +42,65 @@ namespace Example
             if (gate != null)
             {
                 Line(output, "world input gate", gate.CanProcessWorldInput ? "open" : "blocked");
+            }
+        }
+
+        /// <summary>
+        /// Lo que se vería en pantalla: en el orden de la jerarquía, una línea por cada objeto activo
+        /// de las escenas cargadas que dibuja algo (su texto, su sprite o, sin sprite, su color) o que
+        /// es un Selectable no interactuable.
+        /// </summary>
+        public static void PrintScreen(TextWriter output)
+        {
+            foreach (var t in Object.FindObjectsByType<Transform>(FindObjectsInactive.Exclude, FindObjectsSortMode.None))
+            {
+                if (t.parent == null)
+                {
+                    PrintDrawn(output, t);
+                }
+            }
+        }
+
+        private static void PrintDrawn(TextWriter output, Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+
+            var parts = new List<string>();
+            var text = t.GetComponent<TMP_Text>();
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            {
+                parts.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
+            }
+
+            var image = t.GetComponent<Image>();
+            if (image != null && image.enabled)
+            {
+                parts.Add(image.sprite != null ? "sprite " + image.sprite.name : "color " + C(image.color));
+            }
+
+            var renderer = t.GetComponent<SpriteRenderer>();
+            if (renderer != null && renderer.enabled)
+            {
+                parts.Add("sprite " + (renderer.sprite != null ? renderer.sprite.name : "(none)"));
+            }
+
+            var selectable = t.GetComponent<Selectable>();
+            if (selectable != null && !selectable.interactable)
+            {
+                parts.Add("not interactable");
+            }
+
+            if (parts.Count > 0)
+            {
+                Line(output, t.name, string.Join(", ", parts));
+            }
+
+            for (int i = 0; i < t.childCount; i++)
+            {
+                PrintDrawn(output, t.GetChild(i));
             }
         }
 
@@ -298,6 +359,11 @@ namespace Example
         private static string V(Vector3 v)
         {
             return "(" + F(v.x) + ", " + F(v.y) + ")";
+        }
+
+        private static string C(Color c)
+        {
+            return "(" + F(c.r) + ", " + F(c.g) + ", " + F(c.b) + ", " + F(c.a) + ")";
         }
 
         private static string YesNo(bool value)
