@@ -356,10 +356,8 @@ namespace Example
             SceneKit.Set(label, "canvasRect", canvasRect);
             refs.HoverLabel = label;
 
-            // Burbuja: el soporte ocupa el canvas con pivot abajo-centro, el mismo punto al que
-            // MindBubble ancla el panel (anchor = pivot (0.5, 0)), así la posición local coincide.
+            // Burbuja: el soporte ocupa el canvas con su pivot en el centro, como un Canvas.
             var holder = SceneKit.Stretch("MindBubble", canvas.transform);
-            holder.pivot = new Vector2(0.5f, 0f);
             var bubblePanel = SceneKit.Ui("BubblePanel", holder, 0f, 0f, 420f, 120f);
             NoRaycast(bubblePanel.gameObject.AddComponent<Image>());
             var bubbleText = SceneKit.Text("BubbleText", bubblePanel, 0f, 0f, 400f, 110f);

@@ -172,13 +172,14 @@ namespace NORDERIA.Characters
 
             _arrivalPending = false;
             _noMovementTimer = 0f;
-            agent.isStopped = false;
 
             if (!agent.isOnNavMesh)
             {
                 animator.SetIdle();
                 return;
             }
+
+            agent.isStopped = false;
 
             Vector3 destination = new Vector3(
                 worldPosition.x,

@@ -399,6 +399,11 @@ namespace NORDERIA.Interactions
                 hoverLabel.Hide();
             }
 
+            if (_currentHover != null)
+            {
+                _currentHover.HoverExit();
+            }
+
             _currentHover = null;
             var manager = GetCursorManager();
             if (manager != null && manager.IsValid)

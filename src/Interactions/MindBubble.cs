@@ -58,6 +58,7 @@ namespace NORDERIA.Interactions
         // Pivots canónicos.
         private static readonly Vector2 AnchorNormal = new Vector2(0.5f, 0.0f); // cola abajo, burbuja arriba del hotspot
         private static readonly Vector2 AnchorFlip   = new Vector2(0.5f, 1.0f); // cola arriba, burbuja debajo del hotspot
+        private static readonly Vector2 CanvasCenter = new Vector2(0.5f, 0.5f); // pivot del Canvas, origen de sus coordenadas locales
 
         // Propiedades públicas
 
@@ -197,14 +198,15 @@ namespace NORDERIA.Interactions
         }
 
         /// <summary>
-        /// Aplica el pivot al rect del panel, ajustando anchor y pivot
-        /// en Unity para que anchoredPosition se referencie desde ese punto.
+        /// Aplica el pivot al rect del panel. El anchor queda en el centro del Canvas,
+        /// el origen de las posiciones locales del Canvas, para que anchoredPosition
+        /// sea esa misma posición local.
         /// </summary>
         private void ApplyPivot(Vector2 pivot)
         {
             if (bubblePanelRect == null) return;
-            bubblePanelRect.anchorMin = pivot;
-            bubblePanelRect.anchorMax = pivot;
+            bubblePanelRect.anchorMin = CanvasCenter;
+            bubblePanelRect.anchorMax = CanvasCenter;
             bubblePanelRect.pivot = pivot;
         }
 

@@ -28,6 +28,13 @@ namespace NORDERIA.UI
         {
             if (_contextController != null)
                 _contextController.OnContextChanged -= OnContextChanged;
+
+            // La corrutina pendiente no sobrevive a la desactivación; OnEnable vuelve a programarla.
+            if (_deactivateRoutine != null)
+            {
+                StopCoroutine(_deactivateRoutine);
+                _deactivateRoutine = null;
+            }
         }
 
         private void OnContextChanged(GameplayContext previous, GameplayContext current)

@@ -85,6 +85,11 @@ namespace Game.Tests
             game.Run("think Tengo hambre.", "frames 1");
 
             Assert.Equal("Tengo hambre.", game.State("bubble"));
+            // The tail (bottom centre of the panel) sits on the hero's head.
+            Vector3 head = Camera.main.WorldToScreenPoint(TestGame.Find<ClickToMoveController>().HeadAnchor.position);
+            var corners = new Vector3[4];
+            GameObject.Find("BubblePanel").GetComponent<RectTransform>().GetWorldCorners(corners);
+            AssertNear(new Vector2(head.x, head.y), new Vector2((corners[0].x + corners[3].x) / 2f, corners[0].y), 1f);
         }
 
         [Fact]
@@ -401,8 +406,19 @@ namespace Game.Tests
             game.Run("wclick -4 1.5", "wait 1.2");
             Assert.Equal(CuadroThought, game.State("bubble"));
 
-            game.Run("wclick 2 -3", "wait 1.5");
+            game.Run("wclick 2 -3", MouseAt(3.5f, 0f));
+            Assert.Equal("Usar Planta", game.State("hover label"));
+            for (int i = 0; i < 25 && game.State("hover label") != null; i++)
+            {
+                game.Run("frames 1");
+            }
 
+            // The cancel clears the hover; the plant under the pointer must lose its highlight with it.
+            Assert.Null(game.State("hover label"));
+            game.Run(MouseAt(0f, -3.5f));
+            Assert.False(GameObject.Find("HotspotPlanta").GetComponentInChildren<SpriteRenderer>().enabled);
+
+            game.Run("wait 1.5");
             Assert.Null(game.State("bubble"));
         }
 

@@ -52,6 +52,17 @@ namespace NORDERIA.Friends.UI
                 AppRoot.Instance.Friends.OnFriendsChanged -= OnFriendsChanged;
         }
 
+        private void Start()
+        {
+            // Activo al cargar la escena, OnEnable puede correr antes de que exista AppRoot
+            // (BootstrapLoader lo crea después); se suscribe aquí, una sola vez.
+            if (AppRoot.Exists && AppRoot.Instance.Friends != null)
+            {
+                AppRoot.Instance.Friends.OnFriendsChanged -= OnFriendsChanged;
+                AppRoot.Instance.Friends.OnFriendsChanged += OnFriendsChanged;
+            }
+        }
+
         private void OnDestroy()
         {
             if (buttonAplicar != null) buttonAplicar.onClick.RemoveListener(OnClickAplicar);

@@ -75,7 +75,8 @@ namespace NORDERIA.UI.HUD
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            if (!isClickable)
+            // Un hover que empezó antes de SetClickable(false) se cierra igualmente al salir.
+            if (!isClickable && !_isHovered)
             {
                 return;
             }

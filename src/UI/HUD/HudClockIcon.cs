@@ -37,6 +37,15 @@ namespace NORDERIA.UI.HUD
             _image = GetComponent<Image>();
         }
 
+        private void OnEnable()
+        {
+            // OnDisable detuvo el parpadeo; se reanuda si el estado sigue en Warning.
+            if (_currentState == TimeState.Warning)
+            {
+                StartBlink();
+            }
+        }
+
         private void OnDisable()
         {
             StopBlink();

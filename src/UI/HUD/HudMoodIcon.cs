@@ -49,10 +49,12 @@ namespace NORDERIA.UI.HUD
 
             if (_isBlinking && active)
             {
-                // ya está parpadeando, no tocar el sprite base (el parpadeo ya lo sobreescribe)
+                // parpadea mientras está activo: no tocar el sprite base (el parpadeo lo sobreescribe)
+                StartBlink();
                 return;
             }
 
+            StopBlink();
             SetSprite(active ? spriteActive : spriteInactive);
         }
 
