@@ -21,7 +21,7 @@ namespace NORDERIA.Interactions
         [Tooltip("Si true, Chaval se desplaza al InteractionPoint antes de la descripción (Action).")]
         [SerializeField] private bool moveToInteractionPointBeforeDescription = true;
 
-        // --- Action (NUEVO SISTEMA) ---
+        // --- Action ---
         [Header("Action")]
         [Tooltip("Plantilla del HoverLabel para Action. Se suma a descriptionText. Ejemplo: 'Usar '.")]
         [TextArea(1, 3)]
@@ -43,7 +43,7 @@ namespace NORDERIA.Interactions
         [Tooltip("Si true, Chaval se desplaza al InteractionPoint antes del evento Action (además de la descripción).")]
         [SerializeField] private bool moveToInteractionPointBeforeAction;
 
-        // --- Perceive (NUEVO SISTEMA) ---
+        // --- Perceive ---
         [Header("Perceive")]
         [Tooltip("Plantilla del HoverLabel para Perceive. Se suma a descriptionText. Ejemplo: 'Percibir '.")]
         [TextArea(1, 3)]
@@ -62,7 +62,7 @@ namespace NORDERIA.Interactions
         [Tooltip("Si true, Chaval se desplaza al InteractionPoint antes de Perceive.")]
         [SerializeField] private bool moveToInteractionPointBeforePerceive = true;
 
-        // --- Talk (NUEVO SISTEMA) ---
+        // --- Talk ---
         [Header("Talk")]
         [Tooltip("Plantilla del HoverLabel para Talk. Se suma a descriptionText. Ejemplo: 'Hablar con '.")]
         [TextArea(1, 3)]
@@ -83,12 +83,12 @@ namespace NORDERIA.Interactions
 
         // --- Compatibility (LEGACY - Migrar a IHotspotEvent) ---
         [Header("LEGACY — Migrar a IHotspotEvent")]
-        [Tooltip("Link de escena (Fase 2). Solo se ejecuta si el componente está activo. Se eliminará en Fase 4/5.")]
-        [System.Obsolete("Usar actionEventBehaviour / IHotspotEvent. Se eliminará en Fase 4/5.")]
+        [Tooltip("Link de escena. Solo se ejecuta si el componente está activo. Se eliminará.")]
+        [System.Obsolete("Usar actionEventBehaviour / IHotspotEvent. Se eliminará.")]
         [SerializeField] private HotspotSceneLink sceneLink;
 
-        [Tooltip("Evento adicional opcional (Fase 2). Se mantiene por compatibilidad. Se eliminará en Fase 4/5.")]
-        [System.Obsolete("Usar actionEventBehaviour / IHotspotEvent. Se eliminará en Fase 4/5.")]
+        [Tooltip("Evento adicional opcional. Se mantiene por compatibilidad. Se eliminará.")]
+        [System.Obsolete("Usar actionEventBehaviour / IHotspotEvent. Se eliminará.")]
         [SerializeField] private UnityEvent onInteract;
 
         // --- Interaction Point ---
@@ -108,7 +108,7 @@ namespace NORDERIA.Interactions
         [Tooltip("Delay antes de ejecutar Talk. Se suma al delayBeforeEvent global.")]
         [SerializeField] private float talkDelay = 0f;
 
-        // --- References [Fase 2/3] ---
+        // --- References ---
         [Header("References")]
         [Tooltip("Visual del hotspot (resaltado en hover).")]
         [SerializeField] private HotspotVisual visual;
@@ -140,10 +140,10 @@ namespace NORDERIA.Interactions
         public bool HasLegacyEvent => (sceneLink != null && sceneLink.isActiveAndEnabled) || (onInteract != null && onInteract.GetPersistentEventCount() > 0);
 
         // Compatibility: mantiene llamadas antiguas existentes
-        [System.Obsolete("Usar GetInteraction(CursorType). Se eliminará en Fase 4/5.")]
+        [System.Obsolete("Usar GetInteraction(CursorType). Se eliminará.")]
         public HotspotSceneLink SceneLink => sceneLink;
 
-        [System.Obsolete("Usar HasLegacyEvent. Se eliminará en Fase 4/5.")]
+        [System.Obsolete("Usar HasLegacyEvent. Se eliminará.")]
         public bool HasLinkedEvent => HasLegacyEvent;
 
         public float DescriptionDelay => descriptionDelay;

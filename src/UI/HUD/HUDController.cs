@@ -9,7 +9,7 @@ using NORDERIA.UI.Inventory;
 namespace NORDERIA.UI.HUD
 {
     /// <summary>
-    /// Orquestador único del HUD (Fase 19).
+    /// Orquestador único del HUD.
     ///
     /// Este controller solo se suscribe a eventos y delega: cada componente
     /// (Icon, ClockIcon, Button, Toast) gestiona sus propios sprites y

@@ -6,7 +6,7 @@ using NORDERIA.GameState;
 namespace NORDERIA.UI.HUD
 {
     /// <summary>
-    /// Reloj del HUD (Fase 19).
+    /// Reloj del HUD.
     ///
     /// El clock solo tiene 3 estados (Normal = Watch_ok, Warning = parpadeo, Expired = Watch_timeout).
     /// Hide no aplica porque al final del nivel solo cambia su sprite a Watch_timeout,
