@@ -4,7 +4,7 @@ using TMPro;
 namespace NORDERIA.Interactions
 {
     /// <summary>
-    /// EtiquetaTMP que sigue el cursor con un offset en coordenadas locales del Canvas.
+    /// Etiqueta TMP que sigue el cursor con un offset en coordenadas locales del Canvas.
     /// Se muestra en hover de hotspot y se oculta al salir.
     /// </summary>
     public sealed class HotspotHoverLabel : MonoBehaviour

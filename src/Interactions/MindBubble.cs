@@ -56,8 +56,8 @@ namespace NORDERIA.Interactions
         private Transform _anchorFlip;
 
         // Pivots canónicos.
-        private static readonly Vector2 AnchorNormal = new Vector2(0.5f, 0.0f); // cola abajo, burbuja arriba del hotspot
-        private static readonly Vector2 AnchorFlip   = new Vector2(0.5f, 1.0f); // cola arriba, burbuja debajo del hotspot
+        private static readonly Vector2 PivotNormal  = new Vector2(0.5f, 0.0f); // cola abajo, burbuja arriba del hotspot
+        private static readonly Vector2 PivotFlip    = new Vector2(0.5f, 1.0f); // cola arriba, burbuja debajo del hotspot
         private static readonly Vector2 CanvasCenter = new Vector2(0.5f, 0.5f); // pivot del Canvas, origen de sus coordenadas locales
 
         // Propiedades públicas
@@ -80,7 +80,7 @@ namespace NORDERIA.Interactions
             if (canvasRect == null)
                 Debug.LogError("[MindBubble] Falta canvasRect.", this);
 
-            ApplyPivot(AnchorNormal);
+            ApplyPivot(PivotNormal);
 
             if (bubblePanel != null)
                 bubblePanel.SetActive(false);
@@ -128,7 +128,7 @@ namespace NORDERIA.Interactions
                 }
             }
 
-            Vector2 pivot = flipped ? AnchorFlip : AnchorNormal;
+            Vector2 pivot = flipped ? PivotFlip : PivotNormal;
             ApplyPivot(pivot);
 
             Vector3 screenPos = _mainCamera.WorldToScreenPoint(activeAnchor.position);

@@ -1,9 +1,9 @@
 namespace NORDERIA.Save
 {
     /// <summary>
-    /// Contrato de repositorio para SaveManager.
+    /// Contrato de repositorio para SaveService.
     /// Cualquier implementación puede satisfacer este contrato — disco, nube o in-memory —
-    /// sin cambiar ni una línea de SaveManager.
+    /// sin cambiar ni una línea de SaveService.
     /// </summary>
     public interface ISaveRepository
     {
