@@ -191,7 +191,7 @@ namespace NORDERIA.Characters
             if (Time.timeScale == 0f) return;
 
             // Guard null InputSystem para evitar NRE en test mode
-            if (UnityEngine.InputSystem.Mouse.current == null)
+            if (Mouse.current == null)
             {
                 return;
             }
@@ -201,7 +201,7 @@ namespace NORDERIA.Characters
                 return;
             }
 
-            var mouse = UnityEngine.InputSystem.Mouse.current;
+            var mouse = Mouse.current;
             var pressedThisFrame = mouse.leftButton.wasPressedThisFrame;
             var isPressed = mouse.leftButton.isPressed;
 
@@ -249,7 +249,7 @@ namespace NORDERIA.Characters
                 return;
             }
 
-            var screenPos = UnityEngine.InputSystem.Mouse.current.position.ReadValue();
+            var screenPos = Mouse.current.position.ReadValue();
             // The point keeps the camera's depth in z, which is dropped here and later replaced
             // with the hero's z.
             var world3 = targetCamera.ScreenToWorldPoint(screenPos);
@@ -294,7 +294,7 @@ namespace NORDERIA.Characters
 
             var pointer = new PointerEventData(EventSystem.current)
             {
-                position = UnityEngine.InputSystem.Mouse.current.position.ReadValue()
+                position = Mouse.current.position.ReadValue()
             };
 
             s_RaycastResults.Clear();

@@ -272,7 +272,7 @@ namespace NORDERIA.Friends
 
             if (!SavePaths.IsValidSlot(slotNumber))
             {
-                errorMessage = $"Número de slot inválido (1-{3}).";
+                errorMessage = $"Número de slot inválido (1-{SavePaths.SlotCount}).";
                 return false;
             }
 
@@ -305,7 +305,7 @@ namespace NORDERIA.Friends
 
             if (!SavePaths.IsValidSlot(slotNumber))
             {
-                errorMessage = $"Número de slot inválido (1-{3}).";
+                errorMessage = $"Número de slot inválido (1-{SavePaths.SlotCount}).";
                 return false;
             }
 
@@ -344,7 +344,7 @@ namespace NORDERIA.Friends
 
         private bool HasAnyOtherSlotData(string friendId, int excludedSlotNumber)
         {
-            for (int s = 1; s <= 3; s++)
+            for (int s = 1; s <= SavePaths.SlotCount; s++)
             {
                 if (s == excludedSlotNumber)
                 {

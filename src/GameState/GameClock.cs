@@ -46,7 +46,7 @@ namespace NORDERIA.GameState
             if (state.timeState == TimeState.Expired)
                 return;
 
-            state.timeRemaining -= UnityEngine.Time.deltaTime;
+            state.timeRemaining -= Time.deltaTime;
 
             if (state.timeRemaining < 0f)
                 state.timeRemaining = 0f;

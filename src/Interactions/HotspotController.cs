@@ -160,11 +160,7 @@ namespace NORDERIA.Interactions
 
             if (interactionPoint == null)
             {
-                var termino = transform.Find("InteractionPoint");
-                if (termino != null)
-                {
-                    interactionPoint = termino;
-                }
+                interactionPoint = transform.Find("InteractionPoint");
             }
         }
 

@@ -492,7 +492,7 @@ namespace NORDERIA.Interactions
         private void FlowWithChavalMove(HotspotController hotspot, CursorType cursor)
         {
             // Verificar si ya estamos en el IP
-            Vector2 ipPos = (Vector2)hotspot.InteractionPoint.position;
+            Vector2 ipPos = hotspot.InteractionPoint.position;
             if (chavalController.IsAtPosition(ipPos, interactionPointThreshold))
             {
                 ApplyFacingTowards(hotspot);

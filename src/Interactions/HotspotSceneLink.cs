@@ -42,7 +42,7 @@ namespace NORDERIA.Interactions
                 : originOverride;
 
             AppRoot.Instance.SceneTransition.SetNextSpawn(origin);
-            UnityEngine.SceneManagement.SceneManager.LoadScene(targetSceneName, LoadSceneMode.Single);
+            SceneManager.LoadScene(targetSceneName, LoadSceneMode.Single);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace NORDERIA.Friends.UI
     /// </summary>
     public sealed class FriendsListController : MonoBehaviour
     {
-        [SerializeField] private FriendListItem[] slots = new FriendListItem[4];
+        [SerializeField] private FriendListItem[] slots = new FriendListItem[FriendsService.MaxFriends];
 
         private void Start()
         {

@@ -16,7 +16,7 @@ namespace NORDERIA.Friends.UI
         [SerializeField] private Button buttonAplicar;
 
         [Header("Columnas (4, en orden)")]
-        [SerializeField] private FriendColumnController[] columns = new FriendColumnController[4];
+        [SerializeField] private FriendColumnController[] columns = new FriendColumnController[FriendsService.MaxFriends];
 
         [Header("Popup de borrado")]
         [SerializeField] private ConfirmationPopupController deleteConfirmationPopup;

@@ -14,9 +14,9 @@ namespace NORDERIA.Save.UI
     public sealed class SaveLoadPanelController : MonoBehaviour
     {
         [Header("Slots (3, en orden)")]
-        [SerializeField] private Button[] slotButtons = new Button[3];
-        [SerializeField] private TMP_Text[] slotLabels = new TMP_Text[3];
-        [SerializeField] private Button[] deleteButtons = new Button[3];
+        [SerializeField] private Button[] slotButtons = new Button[SavePaths.SlotCount];
+        [SerializeField] private TMP_Text[] slotLabels = new TMP_Text[SavePaths.SlotCount];
+        [SerializeField] private Button[] deleteButtons = new Button[SavePaths.SlotCount];
 
         [Header("Popup de borrado")]
         [SerializeField] private ConfirmationPopupController deleteConfirmationPopup;
